@@ -653,6 +653,11 @@ namespace Spaces.Data
         /// <param name="blog"></param>
         /// <param name="list"></param>
         /// <returns></returns>
+        public int UpdatePost(DayBook blog)
+        {
+            return UpdatePost(blog, new List<Link>());
+        }
+
         public int UpdatePost(DayBook blog, List<Spaces.Blog.Link> list)
         {
             using (MySqlConnection conn = this.GetMySqlConnection())
@@ -809,7 +814,7 @@ p.ParentID);
         {
             StringBuilder sb = new StringBuilder();
             sb.Append("select count(*) from view_Content v  where 1=1 ");
-            if (p.PostType != PostType.UnKnown)
+            if (p.PostType != PostType.Undeclared)
                 sb.AppendFormat(" and v.PostType={0} ", (int)p.PostType);
             if (p.CategoryID > 0)
                 sb.AppendFormat(" and v.CategoryID={0}", p.CategoryID);
@@ -827,7 +832,7 @@ p.ParentID);
                 TotalRecords = System.Convert.ToInt32(cmd.ExecuteScalar());
                 sb.Remove(0, sb.Length);
                 sb.Append("select * from view_Content v where 1=1 ");
-                if (p.PostType != PostType.UnKnown)
+                if (p.PostType != PostType.Undeclared)
                     sb.AppendFormat(" and v.PostType={0} ", (int)p.PostType);
                 if (p.CategoryID > 0)
                     sb.AppendFormat(" and v.CategoryID={0}", p.CategoryID);
@@ -1075,9 +1080,9 @@ p.ParentID);
             }
         }
 
-        public List<BlogComment> GetAllPagedFeedBack(Spaces.Blog.PagedFeedBack p, out int TotalRecords)
+        public List<DayBook> GetAllPagedFeedBack(Spaces.Blog.PagedFeedBack p, out int TotalRecords)
         {
-            List<BlogComment> list = new List<BlogComment>();
+            List<DayBook> list = new List<DayBook>();
             using (MySqlConnection conn = this.GetMySqlConnection())
             {
                 conn.Open();

@@ -126,6 +126,28 @@ namespace Spaces
             return dayBook;
         }
         /// <summary>
+        /// Maps a comment row as the comment queries select it: no BlogID, Account may be empty.
+        /// </summary>
+        public static DayBook LoadBlogComment(IDataReader dr)
+        {
+            DayBook comment = new DayBook();
+            comment.ID = (int)dr["ID"];
+            comment.ParentID = (int)dr["ParentID"];
+            comment.PostType = (PostType)(int)dr["PostType"];
+            comment.Author = (string)dr["Author"];
+            comment.Title = (string)dr["Title"];
+            comment.Text = dr["Text"] != DBNull.Value ? (string)dr["Text"] : string.Empty;
+            if (dr["TitleUrl"] != DBNull.Value)
+            {
+                comment.TitleUrl = (string)dr["TitleUrl"];
+            }
+            comment.DateAdded = (DateTime)dr["DateAdded"];
+            comment.Account = (string)dr["Account"];
+            SetUrlPattern(comment);
+            return comment;
+        }
+
+        /// <summary>
         /// LinkID is optional while PostID and CategoryID are required; a null in either required
         /// column makes the cast throw.
         /// </summary>

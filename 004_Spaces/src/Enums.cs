@@ -149,9 +149,30 @@ namespace Spaces
 		/// </summary>
 		Message = 16,
 		/// <summary>
+		/// 好友博客
+		/// </summary>
+		FriendBlog = 32,
+		/// <summary>
+		/// 分享,包括公开的日记,心情
+		/// </summary>
+		Share = 64,
+		/// <summary>
 		/// 未定义的贴子类型,当贴子类型无定义时,可使用本类型
 		/// </summary>
 		Undeclared = 0
+	}
+	/// <summary>
+	/// 标签所属的类型
+	/// </summary>
+	public enum TagType
+	{
+		Post = 1
+	}
+	/// <summary>
+	/// 过滤词的检查范围
+	/// </summary>
+	public enum CheckType
+	{
 	}
 	/// <summary>
 	/// 属性

@@ -764,7 +764,7 @@ namespace Spaces
                 limitDesc.Append(" [写入] ");
             }
 
-            if (limits.IndexOf('R') != -1)
+            if (limits.IndexOf('D') != -1)
             {
                 limitDesc.Append(" [删除] ");
             }
@@ -789,6 +789,16 @@ namespace Spaces
             {
                 return "http://" + text;
             }
+        }
+
+        /// <summary>
+        /// Joins tags with commas, as DataHelp splits them; no tags give null.
+        /// </summary>
+        public static string TagsToString(System.Collections.Generic.List<string> tags)
+        {
+            if (tags == null || tags.Count == 0)
+                return null;
+            return string.Join(",", tags.ToArray());
         }
 
         #region ID的加密解密

@@ -655,7 +655,7 @@ WHERE [ID]=?";
                 cmd.ExecuteNonQuery();
                 cmd.CommandText = "Select  @@Identity";
                 int postID = (int)cmd.ExecuteScalar();
-                if (blog.PostType == PostType.FeedBack || blog.PostType == PostType.FriendBlog)
+                if (blog.PostType == PostType.Comment || blog.PostType == PostType.FriendBlog)
                 {
                     cmd.CommandText = string.Format(@"Update Blog_Content Set FeedBackCount = FeedBackCount + 1 where [ID] ={0}", blog.ParentID);
                     cmd.ExecuteNonQuery();
@@ -1178,7 +1178,7 @@ VALUES('{0}',{1},'{2}','{3}')";
             db.FeedBackCount = 0;
             db.Hiding = false;
             db.ParentID = 0;
-            db.PostType = PostType.SystemMessage;
+            db.PostType = PostType.Message;
             db.Price = 0;
             db.Tags.Add("系统消息");
             db.Title = "嗨！亲爱的朋友们，欢迎您光临我的空间";
@@ -1474,7 +1474,7 @@ WHERE [ID]=@ID";
                 cmd.ExecuteNonQuery();
                 cmd.CommandText = "Select  @@Identity";
                 int postID = (int)cmd.ExecuteScalar();
-                if (blog.PostType == PostType.FeedBack || blog.PostType == PostType.FriendBlog)
+                if (blog.PostType == PostType.Comment || blog.PostType == PostType.FriendBlog)
                 {
                     cmd.CommandText = string.Format(@"Update Blog_Content Set FeedBackCount = FeedBackCount + 1 where [ID] ={0}", blog.ParentID);
                     cmd.ExecuteNonQuery();
@@ -1731,7 +1731,7 @@ where b.BlogID=c.BlogID and b.ID={0}",
                         return -1;
                     }
                     dr.Close();
-                    if (pt == PostType.FeedBack || pt == PostType.FriendBlog)
+                    if (pt == PostType.Comment || pt == PostType.FriendBlog)
                     {
                         cmd.CommandText = string.Format(@"UPDATE [Blog_Content] SET  [FeedBackCount]=[FeedBackCount]-1 WHERE [ID]={0} and [FeedBackCount]>0",
                             ParentID);
@@ -2155,10 +2155,10 @@ VALUES({0},{1},{2},{3},{4}, now())";
         /// <param name="p"></param>
         /// <param name="TotalRecords"></param>
         /// <returns></returns>
-        public List<Spaces.Blog.BlogComment> GetAllPagedFeedBack(Spaces.Blog.PagedFeedBack p, out int TotalRecords)
+        public List<DayBook> GetAllPagedFeedBack(Spaces.Blog.PagedFeedBack p, out int TotalRecords)
         {
 
-            List<Spaces.Blog.BlogComment> blogs = new List<Spaces.Blog.BlogComment>();
+            List<DayBook> blogs = new List<DayBook>();
             OleDbConnection cnn = GetOleDbConnection();
             try
             {
