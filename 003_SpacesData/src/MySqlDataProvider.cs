@@ -539,7 +539,6 @@ namespace Spaces.Data
                 cmd.Parameters.Add("?SourceUrl", MySqlDbType.String).Value = ul.SourceUrl;
                 cmd.Parameters.Add("?Description", MySqlDbType.String).Value = ul.Description;
                 conn.Open();
-                cmd.ExecuteNonQuery();
                 return System.Convert.ToInt32(cmd.ExecuteScalar());
             }
         }
@@ -1295,62 +1294,213 @@ c inner join `Blog_Config` bc on (bc.BlogID=c.BlogID)
 
         public void Bbs_AddManage(int forumID, string account)
         {
-            throw new Exception("The method or operation is not implemented.");
+            using (MySqlConnection conn = this.GetMySqlConnection())
+            {
+                MySqlCommand cmd = new MySqlCommand("bbs_AddManage", conn);
+                cmd.CommandType = CommandType.StoredProcedure;
+                cmd.Parameters.Add("?ForumID", MySqlDbType.Int32, 4).Value = forumID;
+                cmd.Parameters.Add("?Account", MySqlDbType.VarString, 50).Value = account;
+                conn.Open();
+                cmd.ExecuteNonQuery();
+            }
         }
 
         public void Bbs_AddReply(PostItem p)
         {
-            throw new Exception("The method or operation is not implemented.");
+            using (MySqlConnection conn = this.GetMySqlConnection())
+            {
+                MySqlCommand cmd = new MySqlCommand("BBS_AddReply", conn);
+                cmd.CommandType = CommandType.StoredProcedure;
+                cmd.Parameters.Add("?TopicID", MySqlDbType.Int32, 4).Value = p.TopicID;
+                cmd.Parameters.Add("?Account", MySqlDbType.VarString, 50).Value = p.Account;
+                cmd.Parameters.Add("?Subject", MySqlDbType.VarString, 255).Value = p.Title;
+                cmd.Parameters.Add("?Content", MySqlDbType.String).Value = p.Content;
+                cmd.Parameters.Add("?ReplyDate", MySqlDbType.DateTime).Value = p.PublishDate;
+                conn.Open();
+                cmd.ExecuteNonQuery();
+            }
         }
 
         public int Bbs_CreateTopic(Topic t)
         {
-            throw new Exception("The method or operation is not implemented.");
+            using (MySqlConnection conn = this.GetMySqlConnection())
+            {
+                MySqlCommand cmd = new MySqlCommand("bbs_CreateTopic", conn);
+                cmd.CommandType = CommandType.StoredProcedure;
+                cmd.Parameters.Add("?ForumID", MySqlDbType.Int32, 4).Value = t.ForumID;
+                cmd.Parameters.Add("?Account", MySqlDbType.VarString, 50).Value = t.Account;
+                cmd.Parameters.Add("?Subject", MySqlDbType.VarString, 255).Value = t.Subject;
+                cmd.Parameters.Add("?Content", MySqlDbType.String).Value = t.Content;
+                cmd.Parameters.Add("?PublishDate", MySqlDbType.DateTime).Value = t.PublishDate;
+                cmd.Parameters.Add("?PersonalForumID", MySqlDbType.Int32, 4).Value = t.PersonalForumID;
+                cmd.Parameters.Add("?Status", MySqlDbType.Int32, 4).Value = (int)t.PostStatus;
+                conn.Open();
+                return System.Convert.ToInt32(cmd.ExecuteScalar());
+            }
         }
 
         public void Bbs_DelReply(int id)
         {
-            throw new Exception("The method or operation is not implemented.");
+            using (MySqlConnection conn = this.GetMySqlConnection())
+            {
+                MySqlCommand cmd = new MySqlCommand("BBS_DelReply", conn);
+                cmd.CommandType = CommandType.StoredProcedure;
+                cmd.Parameters.Add("?ID", MySqlDbType.Int32, 4).Value = id;
+                conn.Open();
+                cmd.ExecuteNonQuery();
+            }
         }
 
         public void Bbs_DelTopic(int id)
         {
-            throw new Exception("The method or operation is not implemented.");
+            using (MySqlConnection conn = this.GetMySqlConnection())
+            {
+                MySqlCommand cmd = new MySqlCommand("BBS_DelTopic", conn);
+                cmd.CommandType = CommandType.StoredProcedure;
+                cmd.Parameters.Add("?ID", MySqlDbType.Int32, 4).Value = id;
+                conn.Open();
+                cmd.ExecuteNonQuery();
+            }
         }
 
         public PostItem bbs_GetPostItem(int id, bool isReply)
         {
-            throw new Exception("The method or operation is not implemented.");
+            PostItem item = new PostItem();
+            using (MySqlConnection conn = this.GetMySqlConnection())
+            {
+                MySqlCommand cmd = new MySqlCommand("bbs_GetPostItem", conn);
+                cmd.CommandType = CommandType.StoredProcedure;
+                cmd.Parameters.Add("?ID", MySqlDbType.Int32, 4).Value = id;
+                cmd.Parameters.Add("?IsReply", MySqlDbType.Int16).Value = isReply ? 1 : 0;
+                conn.Open();
+                using (MySqlDataReader dr = cmd.ExecuteReader())
+                {
+                    if (dr.Read())
+                        item = DataHelp.LoadPostItem(dr);
+                }
+                return item;
+            }
         }
 
         public List<Topic> Bbs_GetPostPaged(BbsPostPaged p, out int TotalRecords)
         {
-            throw new Exception("The method or operation is not implemented.");
+            List<Topic> list = new List<Topic>();
+            using (MySqlConnection conn = this.GetMySqlConnection())
+            {
+                MySqlCommand cmd = new MySqlCommand("bbs_GetTopicPaged", conn);
+                cmd.CommandType = CommandType.StoredProcedure;
+                cmd.Parameters.Add("?PageIndex", MySqlDbType.Int32, 4).Value = p.Index;
+                cmd.Parameters.Add("?PageSize", MySqlDbType.Int32, 4).Value = p.Size;
+                cmd.Parameters.Add("?ForumID", MySqlDbType.Int32, 4).Value = p.ForumID;
+                cmd.Parameters.Add("?Count", MySqlDbType.Int32).Direction = ParameterDirection.Output;
+                conn.Open();
+                using (MySqlDataReader dr = cmd.ExecuteReader())
+                {
+                    while (dr.Read())
+                    {
+                        list.Add(DataHelp.LoadBbsPost(dr));
+                    }
+                    dr.NextResult();
+                    TotalRecords = (int)cmd.Parameters["?Count"].Value;
+                }
+                return list;
+            }
         }
 
         public List<PostItem> Bbs_GetPostViewPaged(BbsPostPaged p, out int TotalRecords)
         {
-            throw new Exception("The method or operation is not implemented.");
+            List<PostItem> list = new List<PostItem>();
+            using (MySqlConnection conn = this.GetMySqlConnection())
+            {
+                MySqlCommand cmd = new MySqlCommand("bbs_GetPostViewPaged", conn);
+                cmd.CommandType = CommandType.StoredProcedure;
+                cmd.Parameters.Add("?PageIndex", MySqlDbType.Int32, 4).Value = p.Index;
+                cmd.Parameters.Add("?PageSize", MySqlDbType.Int32, 4).Value = p.Size;
+                cmd.Parameters.Add("?ID", MySqlDbType.Int32, 4).Value = p.ForumID;
+                cmd.Parameters.Add("?Count", MySqlDbType.Int32).Direction = ParameterDirection.Output;
+                conn.Open();
+                using (MySqlDataReader dr = cmd.ExecuteReader())
+                {
+                    while (dr.Read())
+                    {
+                        list.Add(DataHelp.LoadPostItem(dr));
+                    }
+                    dr.NextResult();
+                    TotalRecords = (int)cmd.Parameters["?Count"].Value;
+                }
+                return list;
+            }
         }
 
         public UserForumConfig Bbs_GetUserForumConfig(string account)
         {
-            throw new Exception("The method or operation is not implemented.");
+            UserForumConfig ufc = null;
+            using (MySqlConnection conn = this.GetMySqlConnection())
+            {
+                MySqlCommand cmd = new MySqlCommand("bbs_GetUserForumConfig", conn);
+                cmd.CommandType = CommandType.StoredProcedure;
+                cmd.Parameters.Add("?Account", MySqlDbType.VarString, 50).Value = account;
+                conn.Open();
+                using (MySqlDataReader dr = cmd.ExecuteReader())
+                {
+                    if (dr.Read())
+                        ufc = DataHelp.LoadUserForumConfig(dr);
+                }
+                return ufc;
+            }
         }
 
         public void Bbs_SetTopicStatus(int topicID, BbsPostStatus s)
         {
-            throw new Exception("The method or operation is not implemented.");
+            using (MySqlConnection conn = this.GetMySqlConnection())
+            {
+                MySqlCommand cmd = new MySqlCommand("Bbs_AlterTopicStatus", conn);
+                cmd.CommandType = CommandType.StoredProcedure;
+                cmd.Parameters.Add("?ID", MySqlDbType.Int32, 4).Value = topicID;
+                cmd.Parameters.Add("?Status", MySqlDbType.Int32, 4).Value = (int)s;
+                conn.Open();
+                cmd.ExecuteNonQuery();
+            }
         }
 
         public void Bbs_UpdateUserForumConfig(UserForumConfig ufc)
         {
-            throw new Exception("The method or operation is not implemented.");
+            using (MySqlConnection conn = this.GetMySqlConnection())
+            {
+                MySqlCommand cmd = new MySqlCommand("bbs_UpdateUserConfig", conn);
+                cmd.CommandType = CommandType.StoredProcedure;
+                cmd.Parameters.Add("?Account", MySqlDbType.VarString, 50).Value = ufc.Account;
+                cmd.Parameters.Add("?RankID", MySqlDbType.Int32, 4).Value = ufc.RankID;
+                cmd.Parameters.Add("?Signature", MySqlDbType.VarString, 1000).Value = ufc.Singnature;
+                cmd.Parameters.Add("?Theme", MySqlDbType.VarString, 50).Value = ufc.Theme;
+                cmd.Parameters.Add("?NumTopics", MySqlDbType.Int32).Value = ufc.NumTopics;
+                cmd.Parameters.Add("?NumReply", MySqlDbType.Int32).Value = ufc.NumReply;
+                cmd.Parameters.Add("?Approved", MySqlDbType.Int16).Value = ufc.Approved ? 1 : 0;
+                conn.Open();
+                cmd.ExecuteNonQuery();
+            }
         }
 
         public List<DayBook> Blog_GetAllPostsByMonth(int blogID, int Year, int Month)
         {
-            throw new Exception("The method or operation is not implemented.");
+            List<DayBook> list = new List<DayBook>();
+            using (MySqlConnection conn = this.GetMySqlConnection())
+            {
+                MySqlCommand cmd = new MySqlCommand("blog_GetAllPostsByMonth", conn);
+                cmd.CommandType = CommandType.StoredProcedure;
+                cmd.Parameters.Add("?BlogID", MySqlDbType.Int32, 4).Value = blogID;
+                cmd.Parameters.Add("?Year", MySqlDbType.Int32, 4).Value = Year;
+                cmd.Parameters.Add("?Month", MySqlDbType.Int32, 4).Value = Month;
+                conn.Open();
+                using (MySqlDataReader dr = cmd.ExecuteReader())
+                {
+                    while (dr.Read())
+                    {
+                        list.Add(DataHelp.LoadDayBook(dr));
+                    }
+                }
+                return list;
+            }
         }
 
         public bool CreateDomain(Domain d)
@@ -1360,22 +1510,73 @@ c inner join `Blog_Config` bc on (bc.BlogID=c.BlogID)
 
         public int CreateLink(Spaces.Blog.Link l)
         {
-            throw new Exception("The method or operation is not implemented.");
+            using (MySqlConnection conn = this.GetMySqlConnection())
+            {
+                MySqlCommand cmd = new MySqlCommand("Blog_CreateLink", conn);
+                cmd.CommandType = CommandType.StoredProcedure;
+                cmd.Parameters.Add("?CategoryID", MySqlDbType.Int32).Value = l.CategoryID;
+                cmd.Parameters.Add("?BlogID", MySqlDbType.Int32).Value = l.BlogID;
+                cmd.Parameters.Add("?PostID", MySqlDbType.Int32).Value = l.PostID;
+                cmd.Parameters.Add("?NewWindow", MySqlDbType.Int16).Value = l.NewWindow ? 1 : 0;
+                cmd.Parameters.Add("?Active", MySqlDbType.Int16).Value = l.IsActive ? 1 : 0;
+                conn.Open();
+                return cmd.ExecuteNonQuery();
+            }
         }
 
         public int CreateUserConfig(UserConfig uc)
         {
-            throw new Exception("The method or operation is not implemented.");
+            using (MySqlConnection conn = this.GetMySqlConnection())
+            {
+                MySqlCommand cmd = new MySqlCommand("User_CreateUserConfig", conn);
+                cmd.CommandType = CommandType.StoredProcedure;
+                cmd.Parameters.Add("?Account", MySqlDbType.VarString, 50).Value = uc.Account;
+                cmd.Parameters.Add("?GroupID", MySqlDbType.Int32).Value = uc.GroupID;
+                cmd.Parameters.Add("?GuestLimits", MySqlDbType.VarString, 20).Value = uc.GuestLimits;
+                cmd.Parameters.Add("?Encoding", MySqlDbType.Int32, 4).Value = uc.Encoding;
+                cmd.Parameters.Add("?Active", MySqlDbType.Int32, 4).Value = uc.Active;
+                cmd.Parameters.Add("?Server", MySqlDbType.VarString, 1000).Value = uc.Server;
+                cmd.Parameters.Add("?EnableBlog", MySqlDbType.Int32).Value = uc.EnableBlog ? 1 : 0;
+                cmd.Parameters.Add("?EnableDisk", MySqlDbType.Int32).Value = uc.EnableDisk ? 1 : 0;
+                cmd.Parameters.Add("?Description", MySqlDbType.String, 1000).Value = uc.Description;
+                cmd.Parameters.Add("?Created", MySqlDbType.DateTime).Value = uc.Created;
+                cmd.Parameters.Add("?Title", MySqlDbType.VarString, 255).Value = uc.Title;
+                cmd.Parameters.Add("?AvatarImage", MySqlDbType.VarString, 255).Value = uc.AvatarImage;
+                cmd.Parameters.Add("?Theme", MySqlDbType.VarString, 50).Value = uc.Theme;
+                cmd.Parameters.Add("?Language", MySqlDbType.VarString, 50).Value = uc.Language;
+                cmd.Parameters.Add("?Layout", MySqlDbType.Blob).Value = uc.Layout == null ? null : uc.SerializeLayout();
+                conn.Open();
+                return cmd.ExecuteNonQuery();
+            }
         }
 
         public void DelUser(string account)
         {
-            throw new Exception("The method or operation is not implemented.");
+            using (MySqlConnection conn = this.GetMySqlConnection())
+            {
+                MySqlCommand cmd = new MySqlCommand("user_delUser", conn);
+                cmd.CommandType = CommandType.StoredProcedure;
+                cmd.Parameters.Add("?Account", MySqlDbType.VarString, 50).Value = account;
+                conn.Open();
+                cmd.ExecuteNonQuery();
+            }
         }
 
         public DataView FileKeyToFilePath(string FileKey)
         {
-            throw new Exception("The method or operation is not implemented.");
+            using (MySqlConnection conn = this.GetMySqlConnection())
+            {
+                MySqlCommand cmd = new MySqlCommand("SelroRel_GetFilePath", conn);
+                cmd.CommandType = CommandType.StoredProcedure;
+                cmd.Parameters.Add("?FileKey", MySqlDbType.VarString, 50).Value = FileKey;
+                conn.Open();
+                DataTable dt = new DataTable("FileKey");
+                using (MySqlDataReader dr = cmd.ExecuteReader())
+                {
+                    dt.Load(dr);
+                }
+                return dt.DefaultView;
+            }
         }
 
         public Domain FillDomain(DataTable dt)
@@ -1390,42 +1591,173 @@ c inner join `Blog_Config` bc on (bc.BlogID=c.BlogID)
 
         public List<DayBook> GetFeedBack(int parentID)
         {
-            throw new Exception("The method or operation is not implemented.");
+            List<DayBook> list = new List<DayBook>();
+            using (MySqlConnection conn = this.GetMySqlConnection())
+            {
+                MySqlCommand cmd = new MySqlCommand("blog_GetFeedBack", conn);
+                cmd.CommandType = CommandType.StoredProcedure;
+                cmd.Parameters.Add("?ParentID", MySqlDbType.Int32, 4).Value = parentID;
+                conn.Open();
+                using (MySqlDataReader dr = cmd.ExecuteReader())
+                {
+                    while (dr.Read())
+                    {
+                        list.Add(DataHelp.LoadDayBook(dr));
+                    }
+                }
+                return list;
+            }
         }
 
         public List<DayBook> GetNewPosts(int count)
         {
-            throw new Exception("The method or operation is not implemented.");
+            List<DayBook> list = new List<DayBook>();
+            using (MySqlConnection conn = this.GetMySqlConnection())
+            {
+                MySqlCommand cmd = new MySqlCommand("blog_getNewPostes", conn);
+                cmd.CommandType = CommandType.StoredProcedure;
+                cmd.Parameters.Add("?Count", MySqlDbType.Int32, 4).Value = count;
+                conn.Open();
+                using (MySqlDataReader dr = cmd.ExecuteReader())
+                {
+                    while (dr.Read())
+                    {
+                        list.Add(DataHelp.LoadDayBook(dr));
+                    }
+                }
+                return list;
+            }
         }
 
         public SiteStatus GetSiteStatus()
         {
-            throw new Exception("The method or operation is not implemented.");
+            SiteStatus s = null;
+            using (MySqlConnection conn = this.GetMySqlConnection())
+            {
+                MySqlCommand cmd = new MySqlCommand("blog_GetSiteStatus", conn);
+                cmd.CommandType = CommandType.StoredProcedure;
+                conn.Open();
+                using (MySqlDataReader dr = cmd.ExecuteReader())
+                {
+                    if (dr.Read())
+                        s = DataHelp.LoadSiteStatus(dr);
+                }
+                return s;
+            }
         }
 
         public UserConfig GetUserConfigByBlogID(int blogID)
         {
-            throw new Exception("The method or operation is not implemented.");
+            UserConfig uc = null;
+            using (MySqlConnection conn = this.GetMySqlConnection())
+            {
+                MySqlCommand cmd = new MySqlCommand("SelroRel_GetUserConfigByBlogID", conn);
+                cmd.CommandType = CommandType.StoredProcedure;
+                cmd.Parameters.Add("?BlogID", MySqlDbType.Int32).Value = blogID;
+                conn.Open();
+                using (MySqlDataReader dr = cmd.ExecuteReader())
+                {
+                    if (dr.Read())
+                        uc = DataHelp.LoadUserConfig(dr);
+                }
+                return uc;
+            }
         }
 
         public List<UserConfig> GetUserConfigPaged(PagedUser p, out int totalRecords)
         {
-            throw new Exception("The method or operation is not implemented.");
+            List<UserConfig> list = new List<UserConfig>();
+            using (MySqlConnection conn = this.GetMySqlConnection())
+            {
+                MySqlCommand cmd = new MySqlCommand("blog_GetUserConfigPaged", conn);
+                cmd.CommandType = CommandType.StoredProcedure;
+                cmd.Parameters.Add("?PageIndex", MySqlDbType.Int32, 4).Value = p.PageIndex;
+                cmd.Parameters.Add("?PageSize", MySqlDbType.Int32, 4).Value = p.PageSize;
+                cmd.Parameters.Add("?GroupID", MySqlDbType.Int32, 4).Value = p.GroupID;
+                cmd.Parameters.Add("?Count", MySqlDbType.Int32).Direction = ParameterDirection.Output;
+                conn.Open();
+                using (MySqlDataReader dr = cmd.ExecuteReader())
+                {
+                    while (dr.Read())
+                    {
+                        list.Add(DataHelp.LoadUserConfig(dr));
+                    }
+                    dr.NextResult();
+                    totalRecords = (int)cmd.Parameters["?Count"].Value;
+                }
+                return list;
+            }
         }
 
         public List<UserDirectory> GetUserDirectorys(string Account, int DirectoryID)
         {
-            throw new Exception("The method or operation is not implemented.");
+            List<UserDirectory> list = new List<UserDirectory>();
+            using (MySqlConnection conn = this.GetMySqlConnection())
+            {
+                MySqlCommand cmd = new MySqlCommand("SelroRel_GetDirectorys", conn);
+                cmd.CommandType = CommandType.StoredProcedure;
+                cmd.Parameters.Add("?Account", MySqlDbType.VarString, 255).Value = Account;
+                cmd.Parameters.Add("?DirectoryID", MySqlDbType.Int32, 4).Value = DirectoryID;
+                conn.Open();
+                using (MySqlDataReader dr = cmd.ExecuteReader())
+                {
+                    while (dr.Read())
+                    {
+                        list.Add(DataHelp.LoadUserDirectory(dr));
+                    }
+                }
+                return list;
+            }
         }
 
         public List<User> GetUserInAlphabetical(PagedUser p, out int totalRecords)
         {
-            throw new Exception("The method or operation is not implemented.");
+            List<User> list = new List<User>();
+            using (MySqlConnection conn = this.GetMySqlConnection())
+            {
+                MySqlCommand cmd = new MySqlCommand("user_GetUserInAlphabetical", conn);
+                cmd.CommandType = CommandType.StoredProcedure;
+                cmd.Parameters.Add("?PageIndex", MySqlDbType.Int32, 4).Value = p.PageIndex;
+                cmd.Parameters.Add("?PageSize", MySqlDbType.Int32, 4).Value = p.PageSize;
+                cmd.Parameters.Add("?Letter", MySqlDbType.VarString, 1).Value = p.Letter;
+                cmd.Parameters.Add("?Count", MySqlDbType.Int32).Direction = ParameterDirection.Output;
+                conn.Open();
+                using (MySqlDataReader dr = cmd.ExecuteReader())
+                {
+                    while (dr.Read())
+                    {
+                        list.Add(DataHelp.LoadUser(dr));
+                    }
+                    dr.NextResult();
+                    totalRecords = (int)cmd.Parameters["?Count"].Value;
+                }
+                return list;
+            }
         }
 
         public List<User> GetUserPaged(PagedUser p, out int totalRecords)
         {
-            throw new Exception("The method or operation is not implemented.");
+            List<User> list = new List<User>();
+            using (MySqlConnection conn = this.GetMySqlConnection())
+            {
+                MySqlCommand cmd = new MySqlCommand("blog_GetUserPaged", conn);
+                cmd.CommandType = CommandType.StoredProcedure;
+                cmd.Parameters.Add("?PageIndex", MySqlDbType.Int32, 4).Value = p.PageIndex;
+                cmd.Parameters.Add("?PageSize", MySqlDbType.Int32, 4).Value = p.PageSize;
+                cmd.Parameters.Add("?GroupID", MySqlDbType.Int32, 4).Value = p.GroupID;
+                cmd.Parameters.Add("?Count", MySqlDbType.Int32).Direction = ParameterDirection.Output;
+                conn.Open();
+                using (MySqlDataReader dr = cmd.ExecuteReader())
+                {
+                    while (dr.Read())
+                    {
+                        list.Add(DataHelp.LoadUser(dr));
+                    }
+                    dr.NextResult();
+                    totalRecords = (int)cmd.Parameters["?Count"].Value;
+                }
+                return list;
+            }
         }
 
         public bool UpdateDomain(Domain d)
@@ -1435,7 +1767,27 @@ c inner join `Blog_Config` bc on (bc.BlogID=c.BlogID)
 
         public List<UserConfig> GetUserConfigInAlphabetical(PagedUser p, out int totalRecords)
         {
-            throw new Exception("The method or operation is not implemented.");
+            List<UserConfig> list = new List<UserConfig>();
+            using (MySqlConnection conn = this.GetMySqlConnection())
+            {
+                MySqlCommand cmd = new MySqlCommand("user_GetUserConfigInAlphabetical", conn);
+                cmd.CommandType = CommandType.StoredProcedure;
+                cmd.Parameters.Add("?PageIndex", MySqlDbType.Int32, 4).Value = p.PageIndex;
+                cmd.Parameters.Add("?PageSize", MySqlDbType.Int32, 4).Value = p.PageSize;
+                cmd.Parameters.Add("?Letter", MySqlDbType.VarString, 1).Value = p.Letter;
+                cmd.Parameters.Add("?Count", MySqlDbType.Int32).Direction = ParameterDirection.Output;
+                conn.Open();
+                using (MySqlDataReader dr = cmd.ExecuteReader())
+                {
+                    while (dr.Read())
+                    {
+                        list.Add(DataHelp.LoadUserConfig(dr));
+                    }
+                    dr.NextResult();
+                    totalRecords = (int)cmd.Parameters["?Count"].Value;
+                }
+                return list;
+            }
         }
 
 

@@ -62,7 +62,7 @@ namespace Spaces
             {
                 // Size of the account's folder under the upload root. Root "D:\files" and account
                 // "demo" give "D:\files\demo".
-                oSpaceSize = Utils.GetFileSize(string.Format("{0}\\{1}", Config.GetConfig().UploadFilesPath, account));
+                oSpaceSize = Utils.GetFileSize(System.IO.Path.Combine(Config.GetConfig().UploadFilesPath, account));
                 // Set through the indexer with no expiration, so the size stays until
                 // ClearSpaceSize removes it or the cache evicts it.
                 SelroRelContext.Current.Context.Cache[key] = oSpaceSize;

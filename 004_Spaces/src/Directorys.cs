@@ -174,11 +174,11 @@ namespace Spaces
         private static void createFolder(UserDirectory ud)
         {
             string uploadFilesPath = Config.GetConfig().UploadFilesPath;
-            string uploadRoot = Path.GetFullPath(string.Format(@"{0}\", uploadFilesPath));
-            string accountRoot = Path.GetFullPath(string.Format(@"{0}\{1}\", uploadFilesPath, ud.Account));
-            // Drive paths use "/" and are turned into Windows separators, e.g. "/Music" becomes
+            string uploadRoot = Path.GetFullPath(uploadFilesPath + Path.DirectorySeparatorChar);
+            string accountRoot = Path.GetFullPath(Path.Combine(uploadFilesPath, ud.Account) + Path.DirectorySeparatorChar);
+            // Drive paths use "/" and are turned into the platform separator, e.g. "/Music" becomes
             // "\Music" under the account folder.
-            string path = string.Format(@"{0}\{1}\{2}", uploadFilesPath, ud.Account, ud.Directory.Replace("/", @"\"));
+            string path = Path.Combine(uploadFilesPath, ud.Account) + ud.Directory.Replace('/', Path.DirectorySeparatorChar);
             if (!isWithin(accountRoot, uploadRoot) || !isWithin(Path.GetFullPath(path), accountRoot))
             {
                 throw new ArgumentException("The folder path is outside the upload folder.");
@@ -190,8 +190,8 @@ namespace Spaces
 
         private static bool isWithin(string path, string root)
         {
-            string p = path.TrimEnd('\\', '/') + @"\";
-            string r = root.TrimEnd('\\', '/') + @"\";
+            string p = path.TrimEnd('\\', '/') + Path.DirectorySeparatorChar;
+            string r = root.TrimEnd('\\', '/') + Path.DirectorySeparatorChar;
             return p.StartsWith(r, StringComparison.OrdinalIgnoreCase);
         }
     }

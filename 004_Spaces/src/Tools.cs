@@ -34,7 +34,7 @@ namespace Spaces
         public static string GetFilePath(string account, string dir, string fileName)
         {
             string path = Path.Combine( Config.GetConfig().UploadFilesPath , account);
-            path += dir.Replace("/", "\\");
+            path += dir.Replace('/', Path.DirectorySeparatorChar);
             path = Path.Combine(path, fileName);
             return path;
         }
@@ -123,7 +123,7 @@ namespace Spaces
             string uploadRoot = Config.GetConfig().UploadFilesPath;
             string accountRoot = Path.Combine(uploadRoot, account);
             string path = accountRoot;
-            path += curDir.Replace(",", "\\").Replace("..","");
+            path += curDir.Replace(',', Path.DirectorySeparatorChar).Replace("..","");
             path = Path.Combine(path, fileName); 
             if (!IsWithin(uploadRoot, accountRoot) || !IsWithin(accountRoot, path))
             {
@@ -172,7 +172,7 @@ namespace Spaces
         public static string GetFilePath(string account, UserFile uf)
         {
             string path = Path.Combine(Config.GetConfig().UploadFilesPath, account);
-            path += uf.Directory.Replace("/", "\\").Replace("..", "");
+            path += uf.Directory.Replace('/', Path.DirectorySeparatorChar).Replace("..", "");
             path = Path.Combine(path, uf.SourceName);
             return path;
         }
@@ -180,7 +180,7 @@ namespace Spaces
         public static string GetFileDirectory(string account, UserFile uf)
         {
             string path = Path.Combine(Config.GetConfig().UploadFilesPath, account);
-            path += uf.Directory.Replace("/", "\\").Replace("..", "");
+            path += uf.Directory.Replace('/', Path.DirectorySeparatorChar).Replace("..", "");
             return path;
         }
     }

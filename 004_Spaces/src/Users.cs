@@ -12,7 +12,7 @@ namespace Spaces
         public static void DelUser(string Account)
         {
             // The member's files live in a folder named after the account under UploadFilesPath.
-            string destPath = string.Format("{0}\\{1}", Config.GetConfig().UploadFilesPath, Account);
+            string destPath = Path.Combine(Config.GetConfig().UploadFilesPath, Account);
 
             DirectoryInfo dir = new DirectoryInfo(destPath);
             // Deletes the folder with everything inside it. If this throws, the account row below

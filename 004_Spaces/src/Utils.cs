@@ -278,7 +278,7 @@ namespace Spaces
 
                 foreach (DirectoryInfo fd in diSource.GetDirectories())
                 {
-                    GetFileSize(folder + "\\" + fd.Name, size);
+                    GetFileSize(Path.Combine(folder, fd.Name), size);
                 }
             }
             catch

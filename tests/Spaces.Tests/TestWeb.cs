@@ -1,5 +1,8 @@
 using System;
+using System.Configuration;
 using System.IO;
+using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.Web;
 using System.Web.Hosting;
 using Spaces;
@@ -13,6 +16,19 @@ namespace Spaces.Tests
     public static class TestWeb
     {
         public static readonly string SiteDir = FindSite();
+
+        /// <summary>
+        /// Mono's System.Web swaps in its web configuration system when HttpRuntime starts; outside
+        /// a hosted application that finds no sections, so the test's own config system is put back.
+        /// </summary>
+        static TestWeb()
+        {
+            FieldInfo field = typeof(ConfigurationManager).GetField("configSystem", BindingFlags.NonPublic | BindingFlags.Static);
+            object client = field.GetValue(null);
+            RuntimeHelpers.RunClassConstructor(typeof(HttpRuntime).TypeHandle);
+            new HttpContext(new SiteRequest("default.aspx", ""));
+            field.SetValue(null, client);
+        }
 
         static string FindSite()
         {
