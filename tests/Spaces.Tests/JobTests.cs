@@ -119,8 +119,7 @@ namespace Spaces.Tests
             uc.Title = "New title";
             uc.Theme = "msn";
             uc.EnableDisk = false;
-            uc.Layout = new UserLayout();
-            uc.Layout.Layout = "OneCol";
+            MsnHelp.SetMsnTheme(uc);
             Users.UpdateUserConfig(uc);
 
             Assert.Equal("Renamed", Users.GetUser(account).NickName);
@@ -129,7 +128,9 @@ namespace Spaces.Tests
             Assert.Equal("New title", read.Title);
             Assert.Equal("msn", read.Theme);
             Assert.False(read.EnableDisk);
-            Assert.Equal("OneCol", read.Layout.Layout);
+            Assert.Equal("ClassicThreeCol", read.Layout.Layout);
+            Assert.Equal(3, read.Layout.Rows.Count);
+            Assert.Equal("TestPlug", read.Layout.Rows[2].Cells[0].ModuleName);
         }
 
         [Fact]
