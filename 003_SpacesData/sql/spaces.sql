@@ -227,6 +227,8 @@ CREATE TABLE bbs_Reply (
   ReplyDate DATETIME NOT NULL
 ) DEFAULT CHARSET=utf8mb4;
 
+CREATE FUNCTION to_int(x BIGINT) RETURNS INT DETERMINISTIC RETURN x;
+
 -- A post with its blog's account and the category it is linked to (one row per category).
 CREATE VIEW view_Content AS
   SELECT c.*, bc.Account, l.CategoryID
@@ -254,14 +256,21 @@ CREATE VIEW view_ForumUser AS
   INNER JOIN bbs_Rank r ON r.RankID = f.RankID
   LEFT JOIN user_UserConfig uc ON uc.Account = f.Account;
 
+-- Topics (IsReply 0) and replies with their author's forum profile, as DataHelp.LoadPostItem reads them.
+CREATE VIEW view_PostItem AS
+  SELECT p.*, u.NickName, u.AvatarImage, to_int(u.NumTopics + u.NumReply) AS PostCount, u.RankName, u.RankImage,
+         u.UserCreated AS Created, u.Signature
+  FROM (SELECT t.ID, t.ID AS TopicID, 0 AS IsReply, t.Account, t.Subject, t.Content, t.PublishDate, t.ReplyCount FROM bbs_Topic t
+        UNION ALL
+        SELECT r.ID, r.TopicID, 1, r.Account, r.Subject, r.Content, r.ReplyDate, 0 FROM bbs_Reply r) p
+  LEFT JOIN view_ForumUser u ON u.Account = p.Account;
+
 INSERT INTO User_Group (GroupName, DefaultGroup) VALUES ('普通会员', 1);
 INSERT INTO bbs_Rank (RankID, RankName, RankImage) VALUES (1, '新手上路', '');
 INSERT INTO bbs_Forums (ID, ParentID, Name, Description, SortOrder) VALUES (1, 0, '综合', '综合讨论区', 1);
 INSERT INTO bbs_Forums (ID, ParentID, Name, Description, SortOrder) VALUES (2, 1, '灌水', '随便聊聊', 1);
 
 DELIMITER $$
-
-CREATE FUNCTION to_int(x BIGINT) RETURNS INT DETERMINISTIC RETURN x $$
 
 -- Members
 CREATE PROCEDURE User_Create(IN Account VARCHAR(50), IN Email VARCHAR(50), IN Password VARCHAR(50),
@@ -838,23 +847,12 @@ BEGIN
   DECLARE skip INT DEFAULT PageSize * (PageIndex - 1);
   UPDATE bbs_Topic t SET t.ReadCount = t.ReadCount + 1 WHERE t.ID = ID;
   SELECT to_int(COUNT(*) + 1) INTO Count FROM bbs_Reply r WHERE r.TopicID = ID;
-  SELECT * FROM (
-    SELECT t.ID, 0 AS IsReply, t.Account, t.Subject, t.Content, t.PublishDate, t.ReplyCount FROM bbs_Topic t WHERE t.ID = ID
-    UNION ALL
-    SELECT r.ID, 1, r.Account, r.Subject, r.Content, r.ReplyDate, 0 FROM bbs_Reply r WHERE r.TopicID = ID) p
-  LEFT JOIN (SELECT v.Account AS UserAccount, v.NickName, v.AvatarImage, to_int(v.NumTopics + v.NumReply) AS PostCount,
-    v.RankName, v.RankImage, v.UserCreated AS Created, v.Signature FROM view_ForumUser v) u ON u.UserAccount = p.Account
-  ORDER BY p.IsReply, p.ID LIMIT skip, PageSize;
+  SELECT * FROM view_PostItem p WHERE p.TopicID = ID ORDER BY p.IsReply, p.ID LIMIT skip, PageSize;
 END $$
 
 CREATE PROCEDURE bbs_GetPostItem(IN ID INT, IN IsReply TINYINT)
 BEGIN
-  SELECT * FROM (
-    SELECT t.ID, 0 AS IsReply, t.Account, t.Subject, t.Content, t.PublishDate, t.ReplyCount FROM bbs_Topic t WHERE IsReply = 0 AND t.ID = ID
-    UNION ALL
-    SELECT r.ID, 1, r.Account, r.Subject, r.Content, r.ReplyDate, 0 FROM bbs_Reply r WHERE IsReply <> 0 AND r.ID = ID) p
-  LEFT JOIN (SELECT v.Account AS UserAccount, v.NickName, v.AvatarImage, to_int(v.NumTopics + v.NumReply) AS PostCount,
-    v.RankName, v.RankImage, v.UserCreated AS Created, v.Signature FROM view_ForumUser v) u ON u.UserAccount = p.Account;
+  SELECT * FROM view_PostItem p WHERE p.ID = ID AND p.IsReply = IF(IsReply <> 0, 1, 0);
 END $$
 
 DELIMITER ;
