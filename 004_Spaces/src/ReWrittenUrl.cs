@@ -8,13 +8,11 @@ namespace Spaces
     /// </summary>
     public class ReWrittenUrl
     {
-        private string name;
         private Regex pattern;
         private string vanity;
 
         public ReWrittenUrl(string name, string pattern, string vanity)
         {
-            this.name = name;
             this.pattern = new Regex(pattern, RegexOptions.IgnoreCase | RegexOptions.Compiled);
             this.vanity = vanity;
         }
