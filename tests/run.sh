@@ -20,4 +20,5 @@ mariadb -S "$DATA/sock" -uroot -e "CREATE DATABASE spaces_test CHARACTER SET utf
   CREATE USER 'spaces'@'127.0.0.1' IDENTIFIED BY 'spaces'; GRANT ALL ON spaces_test.* TO 'spaces'@'127.0.0.1';"
 mariadb -S "$DATA/sock" -uroot spaces_test < 003_SpacesData/sql/spaces.sql
 
+rm -f tests/Spaces.Tests/bin/Debug/net48/spaces_test.mdb
 dotnet test tests/Spaces.Tests --no-build -nologo

@@ -684,7 +684,7 @@ BEGIN
   DECLARE skip INT DEFAULT PageSize * (PageIndex - 1);
   SELECT COUNT(*) INTO Count FROM blog_Content c WHERE c.ParentID = ParentID AND c.PostType = 8;
   SELECT c.*, bc.Account FROM blog_Content c JOIN blog_Config bc ON bc.BlogID = c.BlogID
-  WHERE c.ParentID = ParentID AND c.PostType = 8 ORDER BY c.ID LIMIT skip, PageSize;
+  WHERE c.ParentID = ParentID AND c.PostType = 8 ORDER BY c.DateAdded DESC, c.ID DESC LIMIT skip, PageSize;
 END $$
 
 -- Tags used by the blog's posts, most used first; blog 0 is the whole site.

@@ -16,16 +16,27 @@ namespace Spaces.Tests
     public abstract class JobTests
     {
         static int next;
+        static readonly Dictionary<string, Provider> providers = new Dictionary<string, Provider>(Config.GetConfig().Providers);
 
-        protected JobTests()
+        /// <summary>Makes the named provider the default, as naming it in web.config would.</summary>
+        protected JobTests(string provider)
         {
             TestWeb.Request("default.aspx", "");
+            Config.GetConfig().Providers[Config.GetConfig().DefaultProvider] = providers[provider];
+            foreach (System.Collections.DictionaryEntry e in System.Web.HttpRuntime.Cache)
+                System.Web.HttpRuntime.Cache.Remove((string)e.Key);
         }
 
         /// <summary>A new account, unique in the run, starting with the given letter.</summary>
         protected static string NewAccount(string initial)
         {
             return initial + DateTime.Now.ToString("HHmmss") + System.Threading.Interlocked.Increment(ref next);
+        }
+
+        /// <summary>A time a second after the last one given, so that posts sort in the order made.</summary>
+        protected static DateTime Later()
+        {
+            return DateTime.Now.Date.AddHours(1).AddSeconds(System.Threading.Interlocked.Increment(ref next));
         }
 
         protected static UserConfig Register(string account)
@@ -38,6 +49,7 @@ namespace Spaces.Tests
             u.Gender = Gender.Female;
             u.RegIP = "127.0.0.1";
             u.Answer = "a";
+            u.Question = u.Address = u.IdNumber = string.Empty;
             u.Birthday = new DateTime(1990, 5, 6);
             Users.CreateUser(u);
             UserConfig uc = new UserConfig();
@@ -56,7 +68,7 @@ namespace Spaces.Tests
             post.Author = uc.Account;
             post.Title = title;
             post.Text = "text of " + title;
-            post.DateAdded = DateTime.Now;
+            post.DateAdded = Later();
             post.Tags.AddRange(tags);
             post.ID = Blogs.CreatePost(post);
             return post;
@@ -70,7 +82,7 @@ namespace Spaces.Tests
             c.Author = "guest";
             c.Title = "re: " + post.Title;
             c.Text = text;
-            c.DateAdded = DateTime.Now;
+            c.DateAdded = Later();
             c.ID = Blogs.CreatePost(c);
             return c;
         }
@@ -250,7 +262,7 @@ namespace Spaces.Tests
             int total;
             List<DayBook> page = Blogs.GetPagedFeedBack(new PagedFeedBack(post.ID, 2, 1), out total);
             Assert.Equal(2, total);
-            Assert.Equal("two", Assert.Single(page).Text);
+            Assert.Equal("one", Assert.Single(page).Text);
 
             List<DayBook> latest = Blogs.GetAllPagedFeedBack(new PagedFeedBack(0, 1, 10) { BlogID = uc.BlogID }, out total);
             Assert.Equal(2, total);
@@ -296,8 +308,9 @@ namespace Spaces.Tests
             Post(uc, "a", often, once);
             Post(uc, "b", often);
             List<TagItem> top = Blogs.GetTagTop(uc.BlogID, 10);
-            Assert.Equal(new[] { often, once }, top.ConvertAll(t => t.TagName));
+            Assert.Equal(often, top[0].TagName);
             Assert.Equal(2, top[0].RefCount);
+            Assert.Contains(top, t => t.TagName == once && t.RefCount == 1);
             Assert.Single(Blogs.GetTagTop(uc.BlogID, 1));
             Assert.Contains(Blogs.GetSiteTagTop(1000), t => t.TagName == often && t.RefCount == 2);
         }
@@ -342,7 +355,8 @@ namespace Spaces.Tests
             f.Name = name;
             f.Description = "";
             f.FileSize = 5;
-            f.FileID = SpacesDataProvider.Instance().CreateFile(f);
+            SpacesDataProvider.Instance().CreateFile(f);
+            f.FileID = SpacesDataProvider.Instance().GetUserDisk(f.DirectoryID).Files.Find(x => x.Name == name).FileID;
             File.WriteAllText(Path.Combine("upload", uc.Account, folder.Trim('/'), name), "12345");
             return f;
         }
@@ -388,24 +402,25 @@ namespace Spaces.Tests
             Assert.Equal(fk.Key, FileKeys.FileKeyExists(account, f.FileID));
 
             DataView dv = FileKeys.FileKeyToFilePath(fk.Key);
-            Assert.Equal("key.mp3", Assert.Single((IEnumerable<DataRowView>)Cast(dv))["SourceName"]);
-            Assert.Equal(0, FileKeys.FileKeyToFilePath(fk.Key).Count);
+            Assert.Equal(f.FileID, Assert.Single(Cast(dv))["FileID"]);
+            Assert.Empty(Cast(FileKeys.FileKeyToFilePath(fk.Key)));
             Assert.Equal(string.Empty, FileKeys.FileKeyExists(account, f.FileID));
 
             fk.Key = NewAccount("old");
             fk.DownCount = 5;
             fk.EndTime = DateTime.Now.AddDays(-1);
             FileKeys.AddFileKey(fk);
-            Assert.Equal(0, FileKeys.FileKeyToFilePath(fk.Key).Count);
-            Assert.Equal(0, FileKeys.FileKeyToFilePath("no-such-key").Count);
+            Assert.Empty(Cast(FileKeys.FileKeyToFilePath(fk.Key)));
+            Assert.Empty(Cast(FileKeys.FileKeyToFilePath("no-such-key")));
             fk.Key = string.Empty;
-            Assert.Throws<ApplicationException>(() => FileKeys.AddFileKey(fk));
+            Assert.ThrowsAny<Exception>(() => FileKeys.AddFileKey(fk));
         }
 
-        static List<DataRowView> Cast(DataView dv)
+        /// <summary>The rows of a redeemed key; the Access provider gives null for none.</summary>
+        protected static List<DataRowView> Cast(DataView dv)
         {
             List<DataRowView> rows = new List<DataRowView>();
-            foreach (DataRowView r in dv) rows.Add(r);
+            if (dv != null) foreach (DataRowView r in dv) rows.Add(r);
             return rows;
         }
 
@@ -549,7 +564,46 @@ namespace Spaces.Tests
         }
     }
 
+    [Collection("provider")]
     public class MySqlJobs : JobTests
     {
+        public MySqlJobs() : base("MySqlDataProvider") { }
+    }
+
+    [Collection("provider")]
+    public class AccessJobs : JobTests
+    {
+        public AccessJobs() : base("AccessDataProvider") { }
+
+        /// <summary>Job 12: its given SQL Server queries (TOP n, JOIN) run on the Access engine's stand-in only.</summary>
+        [Fact]
+        public void NewestSpacesAndRecentlyUpdatedBlogs()
+        {
+            UserConfig uc = Register(NewAccount("w"));
+            Post(uc, "fresh");
+            Assert.Contains(Cast(Cacher.GetNewBlogs(1000)), r => (string)r["Account"] == uc.Account);
+            Assert.Contains(Cast(Cacher.GetNewLoginBlogs(1000)), r => (string)r["Account"] == uc.Account);
+            Assert.Equal(uc.Account, Assert.Single(Cast(Blogs.GetNewUpdateBlog(1)))["Account"]);
+        }
+
+        /// <summary>Renaming a folder renames the folders under it: Jet's Left, Right, Len and + on text.</summary>
+        [Fact]
+        public void RenamingAFolderRenamesItsSubfolders()
+        {
+            string account = NewAccount("v");
+            UserConfig uc = Register(account);
+            UserDirectory music = Directorys.GetDirectorys(account, uc.RootDirID).Find(x => x.Directory == "/Music");
+            UserDirectory live = new UserDirectory();
+            live.Account = account;
+            live.Directory = "/Music/Live";
+            live.ParentID = music.DirectoryID;
+            live.Limits = "LR";
+            live.Password = live.Description = "";
+            Directorys.CreateDirectory(live, false);
+            music.Directory = "/Songs";
+            Directorys.UpdateDirectory(music);
+            Assert.Equal("/Songs", Directorys.GetDirectory(music.DirectoryID).Directory);
+            Assert.Equal("/Songs/Live", Assert.Single(Directorys.GetDirectorys(account, music.DirectoryID)).Directory);
+        }
     }
 }

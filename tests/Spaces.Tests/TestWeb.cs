@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.Configuration;
+using System.Configuration.Internal;
 using System.IO;
 using System.Reflection;
 using System.Runtime.CompilerServices;
@@ -19,7 +21,8 @@ namespace Spaces.Tests
 
         /// <summary>
         /// Mono's System.Web swaps in its web configuration system when HttpRuntime starts; outside
-        /// a hosted application that finds no sections, so the test's own config system is put back.
+        /// a hosted application that finds no sections, so the test's own config system is put back,
+        /// keeping each section as .NET does (Mono builds a new one on every read).
         /// </summary>
         static TestWeb()
         {
@@ -27,7 +30,27 @@ namespace Spaces.Tests
             object client = field.GetValue(null);
             RuntimeHelpers.RunClassConstructor(typeof(HttpRuntime).TypeHandle);
             new HttpContext(new SiteRequest("default.aspx", ""));
-            field.SetValue(null, client);
+            field.SetValue(null, new SectionCache((IInternalConfigSystem)client));
+        }
+
+        class SectionCache : IInternalConfigSystem
+        {
+            readonly IInternalConfigSystem inner;
+            readonly Dictionary<string, object> sections = new Dictionary<string, object>();
+
+            public SectionCache(IInternalConfigSystem inner) { this.inner = inner; }
+
+            public object GetSection(string configKey)
+            {
+                object section;
+                if (!sections.TryGetValue(configKey, out section))
+                    sections[configKey] = section = inner.GetSection(configKey);
+                return section;
+            }
+
+            public void RefreshConfig(string sectionName) { sections.Remove(sectionName); inner.RefreshConfig(sectionName); }
+
+            public bool SupportsUserConfig { get { return inner.SupportsUserConfig; } }
         }
 
         static string FindSite()

@@ -417,85 +417,285 @@ namespace Spaces.Data
 
         public void Bbs_AddManage(int forumID, string account)
         {
-            throw new Exception("The method or operation is not implemented.");
+            using (OleDbConnection cnn = GetOleDbConnection())
+            {
+                OleDbCommand cmd = new OleDbCommand("SELECT [Manager] FROM [bbs_Forums] WHERE [ID]=?", cnn);
+                SetParameters(cmd, forumID);
+                cnn.Open();
+                List<string> managers = new List<string>(Convert.ToString(cmd.ExecuteScalar()).Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries));
+                if (managers.Contains(account)) return;
+                managers.Add(account);
+                cmd.CommandText = "UPDATE [bbs_Forums] SET [Manager]=? WHERE [ID]=?";
+                SetParameters(cmd, string.Join(",", managers.ToArray()), forumID);
+                cmd.ExecuteNonQuery();
+            }
         }
 
         public void Bbs_AddReply(Spaces.BBS.PostItem p)
         {
-            throw new Exception("The method or operation is not implemented.");
+            using (OleDbConnection cnn = GetOleDbConnection())
+            {
+                cnn.Open();
+                OleDbCommand cmd = CreateForumUser(cnn, p.Account);
+                cmd.CommandText = "INSERT INTO [bbs_Reply]([TopicID], [Account], [Subject], [Content], [ReplyDate]) VALUES(?,?,?,?,?)";
+                SetParameters(cmd, p.TopicID, p.Account, p.Title ?? string.Empty, p.Content, p.PublishDate);
+                cmd.ExecuteNonQuery();
+                cmd.CommandText = "UPDATE [bbs_Topic] SET [ReplyCount]=[ReplyCount]+1, [LastReplyAccount]=?, [LastReplyDate]=? WHERE [ID]=?";
+                SetParameters(cmd, p.Account, p.PublishDate, p.TopicID);
+                cmd.ExecuteNonQuery();
+                cmd.CommandText = @"UPDATE [bbs_Forums] SET [NumPosts]=[NumPosts]+1, [LastTopicID]=?, [LastAccount]=?, [LastPosted]=?
+WHERE [ID] IN (SELECT [ForumID] FROM [bbs_Topic] WHERE [ID]=?)";
+                SetParameters(cmd, p.TopicID, p.Account, p.PublishDate, p.TopicID);
+                cmd.ExecuteNonQuery();
+                cmd.CommandText = "UPDATE [bbs_UserConfig] SET [NumReply]=[NumReply]+1 WHERE [Account]=?";
+                SetParameters(cmd, p.Account);
+                cmd.ExecuteNonQuery();
+            }
         }
 
         public int Bbs_CreateTopic(Spaces.BBS.Topic t)
         {
-            throw new Exception("The method or operation is not implemented.");
+            using (OleDbConnection cnn = GetOleDbConnection())
+            {
+                cnn.Open();
+                OleDbCommand cmd = CreateForumUser(cnn, t.Account);
+                cmd.CommandText = @"INSERT INTO [bbs_Topic]([ForumID], [Account], [Subject], [Content], [PublishDate], [PersonalForumID], [Status], [LastReplyAccount], [LastReplyDate])
+VALUES(?,?,?,?,?,?,?,?,?)";
+                SetParameters(cmd, t.ForumID, t.Account, t.Subject, t.Content, t.PublishDate, t.PersonalForumID, (int)t.PostStatus, t.Account, t.PublishDate);
+                cmd.ExecuteNonQuery();
+                cmd.CommandText = "Select  @@Identity";
+                int topicID = (int)cmd.ExecuteScalar();
+                cmd.CommandText = @"UPDATE [bbs_Forums] SET [NumTopics]=[NumTopics]+1, [NumPosts]=[NumPosts]+1, [LastTopicID]=?, [LastAccount]=?, [LastPosted]=?
+WHERE [ID]=?";
+                SetParameters(cmd, topicID, t.Account, t.PublishDate, t.ForumID);
+                cmd.ExecuteNonQuery();
+                cmd.CommandText = "UPDATE [bbs_UserConfig] SET [NumTopics]=[NumTopics]+1 WHERE [Account]=?";
+                SetParameters(cmd, t.Account);
+                cmd.ExecuteNonQuery();
+                return topicID;
+            }
         }
 
         public void Bbs_DelReply(int id)
         {
-            throw new Exception("The method or operation is not implemented.");
+            using (OleDbConnection cnn = GetOleDbConnection())
+            {
+                OleDbCommand cmd = new OleDbCommand(@"UPDATE [bbs_Forums] SET [NumPosts]=[NumPosts]-1
+WHERE [ID] IN (SELECT t.[ForumID] FROM [bbs_Topic] t INNER JOIN [bbs_Reply] r ON r.[TopicID]=t.[ID] WHERE r.[ID]=?)", cnn);
+                SetParameters(cmd, id);
+                cnn.Open();
+                cmd.ExecuteNonQuery();
+                cmd.CommandText = "UPDATE [bbs_Topic] SET [ReplyCount]=[ReplyCount]-1 WHERE [ID] IN (SELECT [TopicID] FROM [bbs_Reply] WHERE [ID]=?)";
+                cmd.ExecuteNonQuery();
+                cmd.CommandText = "DELETE FROM [bbs_Reply] WHERE [ID]=?";
+                cmd.ExecuteNonQuery();
+            }
         }
 
         public void Bbs_DelTopic(int id)
         {
-            throw new Exception("The method or operation is not implemented.");
+            using (OleDbConnection cnn = GetOleDbConnection())
+            {
+                OleDbCommand cmd = new OleDbCommand("SELECT [ForumID], [ReplyCount] FROM [bbs_Topic] WHERE [ID]=?", cnn);
+                SetParameters(cmd, id);
+                cnn.Open();
+                int forumID, replies;
+                using (OleDbDataReader dr = cmd.ExecuteReader())
+                {
+                    if (!dr.Read()) return;
+                    forumID = (int)dr[0];
+                    replies = (int)dr[1];
+                }
+                cmd.CommandText = "DELETE FROM [bbs_Reply] WHERE [TopicID]=?";
+                cmd.ExecuteNonQuery();
+                cmd.CommandText = "DELETE FROM [bbs_Topic] WHERE [ID]=?";
+                cmd.ExecuteNonQuery();
+                cmd.CommandText = "UPDATE [bbs_Forums] SET [NumTopics]=[NumTopics]-1, [NumPosts]=[NumPosts]-1-? WHERE [ID]=?";
+                SetParameters(cmd, replies, forumID);
+                cmd.ExecuteNonQuery();
+            }
         }
 
         public List<Spaces.BBS.Forum> Bbs_GetForums(int parentID)
         {
-            throw new Exception("The method or operation is not implemented.");
+            List<Spaces.BBS.Forum> list = new List<Spaces.BBS.Forum>();
+            using (OleDbConnection cnn = GetOleDbConnection())
+            {
+                // Forum 0 asks for every group and forum.
+                OleDbCommand cmd = new OleDbCommand(@"SELECT f.*, u.[NickName] AS LastNickName FROM [bbs_Forums] f LEFT JOIN [Users] u ON u.[Account]=f.[LastAccount]
+WHERE ?=0 OR f.[ParentID]=? ORDER BY f.[SortOrder], f.[ID]", cnn);
+                SetParameters(cmd, parentID, parentID);
+                cnn.Open();
+                using (OleDbDataReader dr = cmd.ExecuteReader())
+                {
+                    while (dr.Read())
+                    {
+                        list.Add(DataHelp.LoadForum(dr));
+                    }
+                }
+            }
+            return list;
         }
 
         public Spaces.BBS.PostItem bbs_GetPostItem(int id, bool isReply)
         {
-            throw new Exception("The method or operation is not implemented.");
+            Spaces.BBS.PostItem item = new Spaces.BBS.PostItem();
+            using (OleDbConnection cnn = GetOleDbConnection())
+            {
+                OleDbCommand cmd = new OleDbCommand("SELECT * FROM [view_PostItem] WHERE [ID]=? AND [IsReply]=?", cnn);
+                SetParameters(cmd, id, isReply ? 1 : 0);
+                cnn.Open();
+                using (OleDbDataReader dr = cmd.ExecuteReader())
+                {
+                    if (dr.Read())
+                        item = DataHelp.LoadPostItem(dr);
+                }
+            }
+            return item;
         }
 
         public List<Spaces.BBS.Topic> Bbs_GetPostPaged(Spaces.BBS.BbsPostPaged p, out int TotalRecords)
         {
-            throw new Exception("The method or operation is not implemented.");
+            List<Spaces.BBS.Topic> list = new List<Spaces.BBS.Topic>();
+            using (OleDbConnection cnn = GetOleDbConnection())
+            {
+                // A forum's topics, the newest reply first.
+                OleDbCommand cmd = new OleDbCommand(@"SELECT t.*, a.[NickName], l.[NickName] AS LastReplyUser
+FROM ([bbs_Topic] t LEFT JOIN [Users] a ON a.[Account]=t.[Account]) LEFT JOIN [Users] l ON l.[Account]=t.[LastReplyAccount]
+WHERE t.[ForumID]=? ORDER BY t.[LastReplyDate] DESC, t.[ID] DESC", cnn);
+                SetParameters(cmd, p.ForumID);
+                cnn.Open();
+                TotalRecords = ReadPage(cmd, p.Index, p.Size, list, DataHelp.LoadBbsPost);
+            }
+            return list;
         }
 
         public List<Spaces.BBS.PostItem> Bbs_GetPostViewPaged(Spaces.BBS.BbsPostPaged p, out int TotalRecords)
         {
-            throw new Exception("The method or operation is not implemented.");
+            List<Spaces.BBS.PostItem> list = new List<Spaces.BBS.PostItem>();
+            using (OleDbConnection cnn = GetOleDbConnection())
+            {
+                OleDbCommand cmd = new OleDbCommand("UPDATE [bbs_Topic] SET [ReadCount]=[ReadCount]+1 WHERE [ID]=?", cnn);
+                SetParameters(cmd, p.ForumID);
+                cnn.Open();
+                cmd.ExecuteNonQuery();
+                // The topic (IsReply 0) comes first, then its replies.
+                cmd.CommandText = "SELECT * FROM [view_PostItem] WHERE [TopicID]=? ORDER BY [IsReply], [ID]";
+                TotalRecords = ReadPage(cmd, p.Index, p.Size, list, DataHelp.LoadPostItem);
+            }
+            return list;
         }
 
         public int CreateUserConfig(Spaces.UserConfig uc)
         {
-            throw new Exception("The method or operation is not implemented.");
+            // CreateUser made the member's config in the default group; this fills in the rest.
+            using (OleDbConnection cnn = GetOleDbConnection())
+            {
+                OleDbCommand cmd = new OleDbCommand(@"UPDATE [User_UserConfig] SET [GroupID]=? WHERE [Account]=?
+AND EXISTS (SELECT * FROM [User_Group] WHERE [GroupID]=?)", cnn);
+                SetParameters(cmd, uc.GroupID, uc.Account, uc.GroupID);
+                cnn.Open();
+                cmd.ExecuteNonQuery();
+                cmd.CommandText = @"UPDATE [User_UserConfig] SET [GuestLimits]=?, [Encoding]=?, [Active]=?, [Server]=?, [Title]=?, [AvatarImage]=?,
+[Theme]=?, [Language]=?, [EnableBlog]=?, [EnableDisk]=?, [Description]=? WHERE [Account]=?";
+                SetParameters(cmd, uc.GuestLimits, uc.Encoding, uc.Active, uc.Server, uc.Title, uc.AvatarImage,
+                    uc.Theme, uc.Language, uc.EnableBlog, uc.EnableDisk, uc.Description, uc.Account);
+                int rows = cmd.ExecuteNonQuery();
+                if (uc.Layout != null)
+                {
+                    cmd.CommandText = "UPDATE [User_UserConfig] SET [Layout]=? WHERE [Account]=?";
+                    SetParameters(cmd, uc.SerializeLayout(), uc.Account);
+                    cmd.ExecuteNonQuery();
+                }
+                return rows;
+            }
         }
 
         public Spaces.BBS.UserForumConfig Bbs_GetUserForumConfig(string account)
         {
-            throw new Exception("The method or operation is not implemented.");
+            Spaces.BBS.UserForumConfig ufc = null;
+            using (OleDbConnection cnn = GetOleDbConnection())
+            {
+                cnn.Open();
+                // A member's forum profile is made on first read.
+                OleDbCommand cmd = CreateForumUser(cnn, account);
+                cmd.CommandText = "SELECT * FROM [view_ForumUser] WHERE [Account]=?";
+                using (OleDbDataReader dr = cmd.ExecuteReader())
+                {
+                    if (dr.Read())
+                        ufc = DataHelp.LoadUserForumConfig(dr);
+                }
+            }
+            return ufc;
         }
 
 
         public void Bbs_SetTopicStatus(int topicID, Spaces.BBS.BbsPostStatus s)
         {
-            throw new Exception("The method or operation is not implemented.");
+            using (OleDbConnection cnn = GetOleDbConnection())
+            {
+                OleDbCommand cmd = new OleDbCommand("UPDATE [bbs_Topic] SET [Status]=? WHERE [ID]=?", cnn);
+                SetParameters(cmd, (int)s, topicID);
+                cnn.Open();
+                cmd.ExecuteNonQuery();
+            }
         }
 
         public void Bbs_UpdateUserForumConfig(Spaces.BBS.UserForumConfig ufc)
         {
-            throw new Exception("The method or operation is not implemented.");
+            using (OleDbConnection cnn = GetOleDbConnection())
+            {
+                OleDbCommand cmd = new OleDbCommand(@"UPDATE [bbs_UserConfig] SET [RankID]=?, [Signature]=?, [Theme]=?, [NumTopics]=?, [NumReply]=?, [Approved]=?
+WHERE [Account]=?", cnn);
+                SetParameters(cmd, ufc.RankID, ufc.Singnature, ufc.Theme, ufc.NumTopics, ufc.NumReply, ufc.Approved, ufc.Account);
+                cnn.Open();
+                cmd.ExecuteNonQuery();
+            }
         }
 
   
 
         public List<UserConfig> GetUserConfigInAlphabetical(PagedUser p, out int totalRecords)
         {
-            throw new Exception("The method or operation is not implemented.");
+            List<UserConfig> list = new List<UserConfig>();
+            using (OleDbConnection cnn = GetOleDbConnection())
+            {
+                OleDbCommand cmd = new OleDbCommand(@"SELECT c.*, bc.BlogID, bc.ShowPostCount, bc.ShowCommentCount, ug.TotalSize, ug.GroupName, dir.DirectoryID AS RootDirID
+FROM ((User_UserConfig AS c INNER JOIN blog_Config AS bc ON bc.Account=c.Account) INNER JOIN User_Group AS ug ON c.GroupID=ug.GroupID) LEFT JOIN SelroRel_Directory AS dir ON (dir.Account=c.Account and dir.ParentID=0)
+WHERE c.[Account] LIKE ? ORDER BY c.[Account]", cnn);
+                SetParameters(cmd, p.Letter + "%");
+                cnn.Open();
+                totalRecords = ReadPage(cmd, p.PageIndex, p.PageSize, list, DataHelp.LoadUserConfig);
+            }
+            return list;
         }
 
         public List<User> GetUserInAlphabetical(PagedUser p, out int totalRecords)
         {
-            throw new Exception("The method or operation is not implemented.");
+            List<User> list = new List<User>();
+            using (OleDbConnection cnn = GetOleDbConnection())
+            {
+                OleDbCommand cmd = new OleDbCommand("SELECT * FROM [Users] WHERE [Account] LIKE ? ORDER BY [Account]", cnn);
+                SetParameters(cmd, p.Letter + "%");
+                cnn.Open();
+                totalRecords = ReadPage(cmd, p.PageIndex, p.PageSize, list, DataHelp.LoadUser);
+            }
+            return list;
         }
 
         public List<User> GetUserPaged(Spaces.PagedUser p, out int totalRecords)
         {
-            throw new Exception("The method or operation is not implemented.");
+            List<User> list = new List<User>();
+            using (OleDbConnection cnn = GetOleDbConnection())
+            {
+                // Group 0 lists every group.
+                OleDbCommand cmd = new OleDbCommand(@"SELECT u.* FROM [Users] u INNER JOIN [User_UserConfig] uc ON uc.[Account]=u.[Account]
+WHERE ?=0 OR uc.[GroupID]=? ORDER BY u.[Created] DESC, u.[Account]", cnn);
+                SetParameters(cmd, p.GroupID, p.GroupID);
+                cnn.Open();
+                totalRecords = ReadPage(cmd, p.PageIndex, p.PageSize, list, DataHelp.LoadUser);
+            }
+            return list;
         }
         #endregion
 
@@ -1333,7 +1533,15 @@ WHERE (((uc.Account)=?) AND ((uc.GroupID)=[ng].[GroupID]) AND ((bc.Account)=[uc]
 
         public UserConfig GetUserConfigByBlogID(int blogID)
         {
-            throw new Exception("The method or operation is not implemented.");
+            string account;
+            using (OleDbConnection cnn = GetOleDbConnection())
+            {
+                OleDbCommand cmd = new OleDbCommand("SELECT [Account] FROM [Blog_Config] WHERE [BlogID]=?", cnn);
+                SetParameters(cmd, blogID);
+                cnn.Open();
+                account = cmd.ExecuteScalar() as string;
+            }
+            return account == null ? null : GetUserConfig(account);
         }
 
         public int CreateUserList(UserList ul)
@@ -1760,7 +1968,15 @@ where b.BlogID=c.BlogID and b.ID={0}",
 
         public List<DayBook> GetFeedBack(int parentID)
         {
-            throw new Exception("The method or operation is not implemented.");
+            List<DayBook> list = new List<DayBook>();
+            using (OleDbConnection cnn = GetOleDbConnection())
+            {
+                OleDbCommand cmd = new OleDbCommand("SELECT * FROM [view_Content] WHERE [ParentID]=? AND [PostType]=? ORDER BY [ID]", cnn);
+                SetParameters(cmd, parentID, (int)PostType.Comment);
+                cnn.Open();
+                ReadPage(cmd, 1, int.MaxValue, list, DataHelp.LoadDayBook);
+            }
+            return list;
         }
 
 
@@ -2305,7 +2521,7 @@ ORDER BY [ID] DESC";
         {
             string sql = @"SELECT top {1} tag.TagName as TagName, Count(tag.TagID) AS RefCount
 FROM (tbl_Tags AS tag INNER JOIN tbl_PostToTag AS pt ON tag.TagID=pt.TagID) INNER JOIN Blog_Content AS bc ON bc.ID=pt.PostID
-WHERE bc.BlogID={0}
+WHERE ({0}=0 OR bc.BlogID={0})
 GROUP BY tagName
 ORDER BY Count(tag.TagID) DESC";
             List<Spaces.TagItem> list = new List<Spaces.TagItem>();
@@ -2332,6 +2548,28 @@ ORDER BY Count(tag.TagID) DESC";
         public SiteStatus GetSiteStatus()
         {
             SiteStatus ss = new SiteStatus();
+            using (OleDbConnection cnn = GetOleDbConnection())
+            {
+                OleDbCommand cmd = new OleDbCommand(@"SELECT (SELECT Count(*) FROM [Users]) AS UserCount,
+(SELECT Count(*) FROM [Blog_Content] WHERE [PostType] IN (1,2)) AS PostCount,
+(SELECT Count(*) FROM [Blog_Content] WHERE [PostType]=8) AS CommentCount,
+(SELECT IIf(Sum([WebCount]+[AggCount]) Is Null, 0, Sum([WebCount]+[AggCount])) FROM [Blog_Content]) AS PostHitCount,
+(SELECT Count(*) FROM [blog_Categories]) AS BlogCategoryCount,
+(SELECT Count(*) FROM [blog_Links]) AS LinkCount,
+(SELECT Count(*) FROM [tbl_Tags]) AS TagCount,
+(SELECT Count(*) FROM [tbl_PostToTag]) AS TagRefCount,
+(SELECT Count(*) FROM [SelroRel_Directory]) AS DirectoryCount,
+(SELECT Count(*) FROM [SelroRel_Resource]) AS FileCount,
+(SELECT IIf(Sum([FileSize]) Is Null, 0, Sum([FileSize])) FROM [SelroRel_Resource]) AS FileSize,
+(SELECT Count(*) FROM [SelroRel_FileKey]) AS FileKeyCount,
+(SELECT Count(*) FROM [User_List]) AS ListCount", cnn);
+                cnn.Open();
+                using (OleDbDataReader dr = cmd.ExecuteReader())
+                {
+                    if (dr.Read())
+                        ss = DataHelp.LoadSiteStatus(dr);
+                }
+            }
             return ss;
 
         }
@@ -2465,7 +2703,7 @@ DirectoryID in(SELECT [DirectoryID] FROM [SelroRel_Directory] where [Account]='{
                     ids.Remove(ids.Length - 1, 1);
 
                 cmd.CommandText = string.Format(
-                            @"SELECT u.UserID, c.GroupID, c.GuestLimits, c.Encoding, c.Server, c.Title, c.Theme, c.Language, c.EnableBlog, c.EnableDisk, c.PictureID, c.Description, c.Layout, bc.BlogID, bc.ShowPostCount, bc.ShowCommentCount, ug.TotalSize, ug.GroupName, dir.DirectoryID AS RootDirID
+                            @"SELECT u.UserID, c.Account, c.AvatarImage, c.Created, c.GroupID, c.GuestLimits, c.Encoding, c.Server, c.Title, c.Theme, c.Language, c.EnableBlog, c.EnableDisk, c.PictureID, c.Description, c.Layout, bc.BlogID, bc.ShowPostCount, bc.ShowCommentCount, ug.TotalSize, ug.GroupName, dir.DirectoryID AS RootDirID
 FROM (((Users AS u INNER JOIN User_UserConfig AS c ON u.Account=c.Account) INNER JOIN blog_Config AS bc ON bc.Account=u.Account) INNER JOIN User_Group AS ug ON c.GroupID=ug.GroupID) LEFT JOIN SelroRel_Directory AS dir ON (dir.Account=u.Account and dir.ParentID=0)
  WHERE u.UserID In ({0})"
                            , ids.ToString());
@@ -2487,7 +2725,60 @@ FROM (((Users AS u INNER JOIN User_UserConfig AS c ON u.Account=c.Account) INNER
 
         public List<DayBook> Blog_GetAllPostsByMonth(int blogID, int Year, int Month)
         {
-            return null;
+            List<DayBook> list = new List<DayBook>();
+            DateTime start = new DateTime(Year, Month, 1);
+            using (OleDbConnection cnn = GetOleDbConnection())
+            {
+                OleDbCommand cmd = new OleDbCommand(@"SELECT * FROM [view_Content] WHERE [BlogID]=? AND [PostType] IN (1,2)
+AND [DateAdded]>=? AND [DateAdded]<? ORDER BY [ID] DESC", cnn);
+                SetParameters(cmd, blogID, start, start.AddMonths(1));
+                cnn.Open();
+                ReadPage(cmd, 1, int.MaxValue, list, DataHelp.LoadDayBook);
+            }
+            return list;
+        }
+
+        /// <summary>
+        /// Sets the command's ? parameters, in order, to the values.
+        /// </summary>
+        private static void SetParameters(OleDbCommand cmd, params object[] values)
+        {
+            cmd.Parameters.Clear();
+            for (int i = 0; i < values.Length; i++)
+            {
+                OleDbType type = values[i] is int ? OleDbType.Integer : values[i] is bool ? OleDbType.Boolean
+                    : values[i] is byte[] ? OleDbType.VarBinary : OleDbType.VarWChar;
+                cmd.Parameters.Add("p" + i, type, 0, "p" + i).Value = values[i];
+            }
+        }
+
+        /// <summary>
+        /// Reads one page of the command's rows; returns the count of all its rows.
+        /// </summary>
+        private static int ReadPage<T>(OleDbCommand cmd, int pageIndex, int pageSize, List<T> list, Func<IDataReader, T> load)
+        {
+            int total = 0;
+            using (OleDbDataReader dr = cmd.ExecuteReader())
+            {
+                while (dr.Read())
+                {
+                    if (total++ >= (pageIndex - 1) * pageSize && list.Count < pageSize)
+                        list.Add(load(dr));
+                }
+            }
+            return total;
+        }
+
+        /// <summary>
+        /// Makes the member's forum profile if they have none; returns the command, open on cnn.
+        /// </summary>
+        private static OleDbCommand CreateForumUser(OleDbConnection cnn, string account)
+        {
+            OleDbCommand cmd = new OleDbCommand(@"INSERT INTO [bbs_UserConfig]([Account], [Created])
+SELECT [Account], Now() FROM [Users] WHERE [Account]=? AND [Account] NOT IN (SELECT [Account] FROM [bbs_UserConfig])", cnn);
+            SetParameters(cmd, account);
+            cmd.ExecuteNonQuery();
+            return cmd;
         }
         #endregion
 
