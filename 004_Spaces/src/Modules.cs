@@ -100,6 +100,8 @@ namespace Spaces
                 if (node["Name"].InnerText == m.Name)
                 {
                     modules.RemoveChild(node);
+                    xml.Save(configFile);
+                    RemovieRef(m);
                     return;
                 }
             }
@@ -111,7 +113,7 @@ namespace Spaces
             {
                 if (m.Name == mm.Name)
                 {
-                    moduleList.Remove(m);
+                    moduleList.Remove(mm);
                     return;
                 }
             }

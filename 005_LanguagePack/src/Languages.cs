@@ -126,7 +126,7 @@ namespace LanguagePack
 
         public static NameValueCollection GetSupportedLanguages(string rootPath)
         {
-            string filePath = string.Format("{0}\\{1}", rootPath, "languages.xml");
+            string filePath = Path.Combine(rootPath, "language.xml");
             if (!File.Exists(filePath))
             {
                 throw new ApplicationException(string.Format("资源文件{0}未找到！", filePath));
@@ -161,7 +161,7 @@ namespace LanguagePack
         {
             // The "{0}" placeholder is filled with the file name chosen by resource type; for
             // example rootPath "C:\\Res" and language "fr" give "C:\\Res\\fr\\Messages.xml".
-            string filePath = rootPath + "\\" + language + "\\{0}";
+            string filePath = Path.Combine(rootPath, language, "{0}");
             switch (resourceType)
             {
                 case ResourceManagerType.Message:
@@ -345,9 +345,9 @@ namespace LanguagePack
                 supportLanguage = new Dictionary<string, string>();
                 // The file names below are appended directly, so a trailing backslash is added
                 // when absent.
-                if (!workingPath.EndsWith("\\"))
+                if (!workingPath.EndsWith(Path.DirectorySeparatorChar.ToString()))
                 {
-                    workingPath += "\\";
+                    workingPath += Path.DirectorySeparatorChar;
                 }
                 string fileName = string.Format("{0}language.xml", workingPath);
                 if (!File.Exists(fileName))
@@ -358,7 +358,7 @@ namespace LanguagePack
                     LoadSupportLanguage(fileName);
                 // Path example: workingPath "C:\\Site\\Languages\\" and language "en" give
                 // "C:\\Site\\Languages\\en\\text.xml".
-                Text text = new Text(language, string.Format("{0}{1}\\text.xml", workingPath, language));
+                Text text = new Text(language, Path.Combine(workingPath, language, "text.xml"));
                 Dictionary<string, Text> dictionary = new Dictionary<string, Text>();
                 dictionary.Add(language, text);
                 cache[key] = dictionary;
@@ -381,7 +381,7 @@ namespace LanguagePack
                 // access.
                 if (supportLanguage.Count < 1)
                 {
-                    string fileName = string.Format("{0}Languages\\language.xml", AppDomain.CurrentDomain.BaseDirectory);
+                    string fileName = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Languages", "language.xml");
                     LoadSupportLanguage(fileName);
                 }
                 return supportLanguage;

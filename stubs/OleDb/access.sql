@@ -90,7 +90,7 @@ CREATE VIEW view_Content AS
 
 -- A forum profile as DataHelp.LoadUserForumConfig reads it.
 CREATE VIEW view_ForumUser AS
-  SELECT f.*, u.NickName, uc.AvatarImage, r.RankName, r.RankImage, u.Created AS UserCreated
+  SELECT f.*, u.NickName, ifnull(uc.AvatarImage, '') AS AvatarImage, r.RankName, r.RankImage, u.Created AS UserCreated
   FROM ((bbs_UserConfig f INNER JOIN Users u ON u.Account = f.Account) INNER JOIN bbs_Rank r ON r.RankID = f.RankID)
   LEFT JOIN User_UserConfig uc ON uc.Account = f.Account;
 

@@ -18,28 +18,33 @@ namespace Spaces.Tests
         static int next;
         static readonly Dictionary<string, Provider> providers = new Dictionary<string, Provider>(Config.GetConfig().Providers);
 
-        /// <summary>Makes the named provider the default, as naming it in web.config would.</summary>
         protected JobTests(string provider)
         {
             TestWeb.Request("default.aspx", "");
+            UseProvider(provider);
+        }
+
+        /// <summary>Makes the named provider the default, as naming it in web.config would.</summary>
+        internal static void UseProvider(string provider)
+        {
             Config.GetConfig().Providers[Config.GetConfig().DefaultProvider] = providers[provider];
             foreach (System.Collections.DictionaryEntry e in System.Web.HttpRuntime.Cache)
                 System.Web.HttpRuntime.Cache.Remove((string)e.Key);
         }
 
         /// <summary>A new account, unique in the run, starting with the given letter.</summary>
-        protected static string NewAccount(string initial)
+        internal static string NewAccount(string initial)
         {
             return initial + DateTime.Now.ToString("HHmmss") + System.Threading.Interlocked.Increment(ref next);
         }
 
         /// <summary>A time a second after the last one given, so that posts sort in the order made.</summary>
-        protected static DateTime Later()
+        internal static DateTime Later()
         {
             return DateTime.Now.Date.AddHours(1).AddSeconds(System.Threading.Interlocked.Increment(ref next));
         }
 
-        protected static UserConfig Register(string account)
+        internal static UserConfig Register(string account)
         {
             User u = new User();
             u.Account = account;
@@ -61,7 +66,7 @@ namespace Spaces.Tests
             return Users.GetUserConfig(account);
         }
 
-        protected static DayBook Post(UserConfig uc, string title, params string[] tags)
+        internal static DayBook Post(UserConfig uc, string title, params string[] tags)
         {
             DayBook post = new DayBook(PostType.BlogPost);
             post.BlogID = uc.BlogID;

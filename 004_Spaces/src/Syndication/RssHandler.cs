@@ -14,7 +14,8 @@ namespace Spaces.Syndication
     public class RssHandler : BaseSyndicationHandler
     {
         /// <summary>
-        /// {0} takes Globals.FullyQualifiedUrl, so each distinct URL gets its own cache entry.
+        /// {0} takes Globals.FullyQualifiedUrl; CacheKey adds the blog and category, so each feed
+        /// gets its own cache entry.
         /// </summary>
         private string key = "IndividualMainFeed:FQU{0}";
 
@@ -25,13 +26,12 @@ namespace Spaces.Syndication
 
         protected override string CacheKey()
         {
-            return string.Format(key, Globals.FullyQualifiedUrl);
+            return string.Format(key, Globals.FullyQualifiedUrl) + "BlogID" + SelroRelContext.Current.BlogID + "CategoryID" + SelroRelContext.Current.CategoryID;
         }
 
         protected override CachedFeed BuildFeed()
         {
 
-            key += "BlogID" + SelroRelContext.Current.BlogID;
             CachedFeed feed = new CachedFeed();
             // The LastModified setter clamps any future time to now.
             feed.LastModified = ConvertLastUpdatedDate(DateTime.Now);

@@ -1,0 +1,2 @@
+<%@ Control Language="C#" %>
+<div class="testTime"><asp:Literal ID="time" runat="server" /></div>
