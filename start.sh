@@ -70,7 +70,7 @@ http {
     }
 }
 CONF
-nginx -c "$DATA/nginx.conf" -p "$DATA/nginx"
+nginx -c "$DATA/nginx.conf" -p "$DATA/nginx" -e "$DATA/nginx-error.log"
 for i in $(seq 120); do
     curl -s -o /dev/null -w '%{http_code}' http://127.0.0.1:$PORT/plugins.aspx | grep -q 200 && break
     sleep 1

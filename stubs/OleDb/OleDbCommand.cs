@@ -12,7 +12,7 @@ using Mono.Data.Sqlite;
 
 namespace System.Data.OleDb
 {
-    public enum OleDbType { Boolean = 11, Integer = 3, VarBinary = 204, VarWChar = 202 }
+    public enum OleDbType { Boolean, Integer, VarBinary, VarWChar }
 
     public sealed class OleDbParameter
     {
