@@ -360,8 +360,7 @@ namespace Spaces.Tests
             f.Name = name;
             f.Description = "";
             f.FileSize = 5;
-            SpacesDataProvider.Instance().CreateFile(f);
-            f.FileID = SpacesDataProvider.Instance().GetUserDisk(f.DirectoryID).Files.Find(x => x.Name == name).FileID;
+            f.FileID = SpacesDataProvider.Instance().CreateFile(f);
             File.WriteAllText(Path.Combine("upload", uc.Account, folder.Trim('/'), name), "12345");
             return f;
         }
@@ -556,13 +555,21 @@ namespace Spaces.Tests
             ul.Parameter = "p";
             ul.SourceUrl = "http://example.org/rss";
             ul.ID = UserLists.CreateUserList(ul);
-            Assert.True(ul.ID > 0);
-            UserList read = Assert.Single(UserLists.GetUserListByAccount(account));
-            Assert.Equal(UserListTyle.Rss, read.ListType);
-            read.Title = "Edited";
-            UserLists.UpdateUserList(read);
+            UserList other = new UserList();
+            other.Account = account;
+            other.Title = "Others";
+            other.ListType = UserListTyle.Rss;
+            other.Parameter = "q";
+            other.SourceUrl = "http://example.org/other";
+            other.ID = UserLists.CreateUserList(other);
+            ul.Title = "Edited";
+            UserLists.UpdateUserList(ul);
+            UserLists.DelUserList(other.ID);
             UserLists.ClearUserList(account);
-            Assert.Equal("Edited", Assert.Single(UserLists.GetUserListByAccount(account)).Title);
+            UserList read = Assert.Single(UserLists.GetUserListByAccount(account));
+            Assert.Equal(ul.ID, read.ID);
+            Assert.Equal("Edited", read.Title);
+            Assert.Equal(UserListTyle.Rss, read.ListType);
             UserLists.DelUserList(read.ID);
             UserLists.ClearUserList(account);
             Assert.Empty(UserLists.GetUserListByAccount(account));

@@ -1088,7 +1088,9 @@ VALUES(@DirectoryID,@Attribute,@SourceName,
                 cmd.Parameters["Price"].Value = uf.Price;
 
 
-                i = cmd.ExecuteNonQuery();
+                cmd.ExecuteNonQuery();
+                cmd.CommandText = "Select  @@Identity";
+                i = (int)cmd.ExecuteScalar();
 
             }
             return i;
@@ -1560,7 +1562,9 @@ VALUES(?,?,?,?,?,?)";
                 cmd.Parameters.Add("SourceUrl", OleDbType.VarWChar, 255, "SourceUrl").Value = ul.SourceUrl;
                 cmd.Parameters.Add("Description", OleDbType.VarWChar, 255, "Description").Value = ul.Description;
                 cnn.Open();
-                return cmd.ExecuteNonQuery();
+                cmd.ExecuteNonQuery();
+                cmd.CommandText = "Select  @@Identity";
+                return (int)cmd.ExecuteScalar();
 
             }
         }
