@@ -184,8 +184,10 @@ namespace Spaces
 
         public static User GetUserByBlogID(int blogID)
         {
-            // Goes through two cached lookups: blog ID to config, then account to user.
-            return Cacher.GetUser(Cacher.GetUserConfigByBlogID(blogID).Account);
+            // Goes through two cached lookups: blog ID to config, then account to user. An unknown
+            // blog ID gives null.
+            UserConfig config = Cacher.GetUserConfigByBlogID(blogID);
+            return config == null ? null : Cacher.GetUser(config.Account);
         }
 
         /// <summary>
@@ -203,7 +205,8 @@ namespace Spaces
                 CacherCache(key, config, CacheTime.Medium);
                 // Also stored under the blog ID so GetUserConfigByBlogID finds it without another
                 // query.
-                CacherCache(String.Format(ConfigKey, config.BlogID), config, CacheTime.Medium);
+                if (config != null)
+                    CacherCache(String.Format(ConfigKey, config.BlogID), config, CacheTime.Medium);
             }
             return config;
         }
@@ -217,7 +220,8 @@ namespace Spaces
                 config = Users.GetUserConfigByBlogID(blogID);
                 CacherCache(key, config, CacheTime.Medium);
                 // Mirrors GetUserConfig by also storing the config under the account.
-                CacherCache(String.Format(ConfigKey, config.Account), config, CacheTime.Medium);
+                if (config != null)
+                    CacherCache(String.Format(ConfigKey, config.Account), config, CacheTime.Medium);
             }
             return config;
         }

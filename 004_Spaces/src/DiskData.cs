@@ -1821,10 +1821,8 @@ namespace Spaces
                 SqlCommand cmd = new SqlCommand("blog_GetAllPostsByMonth", con);
                 cmd.CommandType = CommandType.StoredProcedure;
                 cmd.Parameters.Add("@BlogID", SqlDbType.Int, 4).Value = blogID;
-                // The value passed to @Month is the Year argument, and the value passed to @Year
-                // is the Month argument. The stored procedure receives them exactly as bound here.
-                cmd.Parameters.Add("@Month", SqlDbType.Int, 4).Value = Year;
-                cmd.Parameters.Add("@Year", SqlDbType.Int, 4).Value = Month;
+                cmd.Parameters.Add("@Month", SqlDbType.Int, 4).Value = Month;
+                cmd.Parameters.Add("@Year", SqlDbType.Int, 4).Value = Year;
 
                 con.Open();
 

@@ -214,7 +214,7 @@ namespace Spaces
 		/// <summary>
 		/// 是否是数字和字母
 		/// </summary>
-		public const string IS_NUMBER_LETTER = @"^[0-9a-zA-Z]";
+		public const string IS_NUMBER_LETTER = @"^[0-9a-zA-Z]+$";
 	}
 	/// <summary>
 	/// 缓存的配置信息

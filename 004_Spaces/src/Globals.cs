@@ -19,12 +19,12 @@ namespace Spaces
             ITemplate template;
             CacheDependency cd;
             System.Web.Caching.Cache cache = HttpRuntime.Cache;
-            if ((cache[templateKey] == null) || (cache[templateKey] != (object)typeof(FileNotFoundException)))
+            if (cache[templateKey] == null)
             {
                 try
                 {
-                    cd = new CacheDependency(page.Server.MapPath(virtualPathToTemplate));
                     template = page.LoadTemplate(virtualPathToTemplate);
+                    cd = new CacheDependency(page.Server.MapPath(virtualPathToTemplate));
                     cache.Insert(templateKey, template, cd);
                 }
                 catch (System.IO.FileNotFoundException fnfe)
@@ -45,7 +45,7 @@ namespace Spaces
                     return null;
                 }
             }
-            else
+            else if (cache[templateKey] is FileNotFoundException)
             {
                 return null;
             }

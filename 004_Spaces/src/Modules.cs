@@ -54,9 +54,9 @@ namespace Spaces
 
             foreach (XmlNode node in modules.ChildNodes)
             {
-                // Here the match is case-sensitive on the trimmed name, unlike GetModule. Name is
-                // written back unchanged, so this method cannot rename a module.
-                if (node["Name"].InnerText.Trim() == m.Name)
+                // Like GetModule, the match ignores case. Name is written back as given, so this
+                // method cannot rename a module.
+                if (node["Name"].InnerText.Trim().ToLower() == m.Name.ToLower())
                 {
                     node["Name"].InnerText = m.Name;
                     node["Title"].InnerText = m.Title;
@@ -97,7 +97,7 @@ namespace Spaces
 
             foreach (XmlNode node in modules.ChildNodes)
             {
-                if (node["Name"].InnerText == m.Name)
+                if (node["Name"].InnerText.Trim().ToLower() == m.Name.ToLower())
                 {
                     modules.RemoveChild(node);
                     xml.Save(configFile);
@@ -111,7 +111,7 @@ namespace Spaces
         {
             foreach (Module mm in moduleList)
             {
-                if (m.Name == mm.Name)
+                if (m.Name.ToLower() == mm.Name.ToLower())
                 {
                     moduleList.Remove(mm);
                     return;

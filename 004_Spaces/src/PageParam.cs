@@ -109,16 +109,16 @@ namespace Spaces
         /// <returns></returns>
         public static string GetPageParams()
         {
-            // Rebuilds the query as "?a=1&b=2" from the decoded values; they are not URL-encoded
-            // again. An empty query gives an empty string.
+            // Rebuilds the query as "?a=1&b=2" from the decoded values, URL-encoded again. An empty
+            // query gives an empty string.
             System.Collections.Specialized.NameValueCollection nvc = GetContext().Request.QueryString;
             StringBuilder sb = new StringBuilder();
             for (int i = 0; i < nvc.Count; i++)
             {
                 if (i == 0)
-                    sb.AppendFormat("?{0}={1}", nvc.GetKey(i), nvc[i]);
+                    sb.AppendFormat("?{0}={1}", HttpUtility.UrlEncode(nvc.GetKey(i)), HttpUtility.UrlEncode(nvc[i]));
                 else
-                    sb.AppendFormat("&{0}={1}", nvc.GetKey(i), nvc[i]);
+                    sb.AppendFormat("&{0}={1}", HttpUtility.UrlEncode(nvc.GetKey(i)), HttpUtility.UrlEncode(nvc[i]));
             }
             return sb.ToString();
         }
@@ -131,9 +131,10 @@ namespace Spaces
         /// <returns></returns>
         public static string AddPageParams(string param, string Value)
         {
-            // Always joins with '&'. "?a=1" plus ("p", "2") gives "?a=1&p=2", and with no current
-            // query the result is "&p=2".
-            return string.Format("{0}&{1}={2}", GetPageParams(), param, Value);
+            // "?a=1" plus ("p", "2") gives "?a=1&p=2", and with no current query the result is
+            // "?p=2".
+            string query = GetPageParams();
+            return string.Format("{0}{1}{2}={3}", query, query == "" ? "?" : "&", param, Value);
         }
         private static HttpContext GetContext()
         {

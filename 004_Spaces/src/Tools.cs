@@ -54,7 +54,7 @@ namespace Spaces
                 return Directorys.GetUserRootDirectory(SelroRelContext.Current.Account);
             }
             UserDirectory ud = Directorys.GetDirectory(dirID);
-            if (ud.Account.ToLower() != account.ToLower()) throw new ApplicationException("该目录不存在！");
+            if (ud == null || ud.Account.ToLower() != account.ToLower()) throw new ApplicationException("该目录不存在！");
             return ud;
         }
 

@@ -17,8 +17,9 @@ namespace Spaces
 {
     public class Utils
     {
-        private const string fileKey = "FILE_KEY"; //8位,文件用
-        private const string folderKey = "DIRS_KEY"; //8位，目录用
+        // The keys are the site's appSettings "fileKey" and "folderKey" in web.config.
+        private static readonly string fileKey = System.Configuration.ConfigurationManager.AppSettings["fileKey"]; //8位,文件用
+        private static readonly string folderKey = System.Configuration.ConfigurationManager.AppSettings["folderKey"]; //8位，目录用
 
         /// <summary>
         /// 返回指定长度的随机数
@@ -241,8 +242,7 @@ namespace Spaces
                 //拷贝文件
                 foreach (FileInfo fi in di.GetFiles())
                 {
-                    fi.CopyTo(destPath + @"\" + fi.Name, true);
-                    fi.Delete();
+                    fi.CopyTo(Path.Combine(destPath, fi.Name), true);
                 }
 
                 //拷贝子目录
@@ -251,7 +251,6 @@ namespace Spaces
                     CopyDir(fd.FullName, Path.Combine(destdir.FullName, fd.Name));
                 }
             }
-            di.Delete(true);
         }
 
         /// <summary>
@@ -349,7 +348,7 @@ namespace Spaces
             //上5页
             if (currentPage > 1)
             {
-                sb.Append("<a href=\"?" + paramsString + "&Page=" + (currentPage - 5) + "\" title=\"上五页\">←</a>&nbsp;");
+                sb.Append("<a href=\"?" + paramsString + "&Page=" + Math.Max(1, currentPage - 5) + "\" title=\"上五页\">←</a>&nbsp;");
             }
             else
             {
@@ -384,7 +383,7 @@ namespace Spaces
             //下5页
             if (currentPage < totalPage)
             {
-                sb.Append("<a href=\"?" + paramsString + "&Page=" + (currentPage + 5) + "\" title=\"后五页\">" + "→</a>&nbsp;");
+                sb.Append("<a href=\"?" + paramsString + "&Page=" + Math.Min(totalPage, currentPage + 5) + "\" title=\"后五页\">" + "→</a>&nbsp;");
             }
             else
             {
@@ -406,9 +405,9 @@ namespace Spaces
 
         // 用于返回DateDiff值的对象-时间单位, Date对象日期格式
 
-        public static int DateDiff(string howtocompare, DateTime startDate, DateTime endDate)
+        public static long DateDiff(string howtocompare, DateTime startDate, DateTime endDate)
         {
-            int diff = 0;
+            long diff = 0;
 
             TimeSpan TS = new TimeSpan(endDate.Ticks - startDate.Ticks);
             switch (howtocompare.ToLower())
@@ -417,10 +416,10 @@ namespace Spaces
                     break;
                 case "m": diff = Convert.ToInt32(TS.TotalMinutes); break;
                 case "s": diff = Convert.ToInt32(TS.TotalSeconds); break;
-                case "t": diff = Convert.ToInt32(TS.Ticks); break;
-                case "mm": diff = Convert.ToInt32(TS.TotalMilliseconds); break;
+                case "t": diff = TS.Ticks; break;
+                case "mm": diff = Convert.ToInt64(TS.TotalMilliseconds); break;
                 case "yyyy": diff = Convert.ToInt32(TS.TotalDays / 365); break;
-                case "q": diff = Convert.ToInt32(TS.TotalDays / 365.0 / 4.0); break;
+                case "q": diff = Convert.ToInt32(TS.TotalDays / 365.0 * 4.0); break;
                 default: diff = Convert.ToInt32(TS.TotalDays); break;
             }
             return diff;
@@ -781,7 +780,7 @@ namespace Spaces
         /// <returns>如果有则返回否则返回如果</returns>
         public static string CheckForUrl(string text)
         {
-            if (text == null || text.Trim().Length == 0 || text.Trim().ToLower().StartsWith("http://"))
+            if (text == null || text.Trim().Length == 0 || text.Trim().ToLower().StartsWith("http://") || text.Trim().ToLower().StartsWith("https://"))
             {
                 return text;
             }
@@ -1074,13 +1073,14 @@ namespace Spaces
         {
             System.Drawing.Image.GetThumbnailImageAbort dCallBack = new System.Drawing.Image.GetThumbnailImageAbort(Utils.ThumbnailCallback);
             string path = Path.GetDirectoryName(bigImg);
-            if (!path.EndsWith(@"\"))
-                path += @"\";
+            if (!path.EndsWith(Path.DirectorySeparatorChar.ToString()))
+                path += Path.DirectorySeparatorChar;
             string ext = Path.GetExtension(bigImg);
             string sNewFile = Path.GetFileNameWithoutExtension(bigImg) + Path.GetExtension(bigImg);
+            System.Drawing.Bitmap myBitmap = null;
             try
             {
-                System.Drawing.Bitmap myBitmap = new System.Drawing.Bitmap(bigImg);
+                myBitmap = new System.Drawing.Bitmap(bigImg);
 
                 if (myBitmap.Height == 0)
                 {
@@ -1107,7 +1107,7 @@ namespace Spaces
                     sNewFile = Path.GetFileNameWithoutExtension(bigImg) + intNoNum.ToString() + ext;
                 }
 
-                System.Drawing.Image newImage = myBitmap.GetThumbnailImage(150, Convert.ToInt32(fNewHeightRatio), dCallBack, IntPtr.Zero);
+                System.Drawing.Image newImage = myBitmap.GetThumbnailImage(Convert.ToInt32(fNewHeightRatio), 450, dCallBack, IntPtr.Zero);
                 newImage.Save(path + sNewFile, System.Drawing.Imaging.ImageFormat.Jpeg);
 
                 newImage.Dispose();
@@ -1117,6 +1117,11 @@ namespace Spaces
             catch (Exception ex)
             {
                 throw ex;
+            }
+            finally
+            {
+                if (myBitmap != null)
+                    myBitmap.Dispose();
             }
 
             return Path.GetFileName(path + sNewFile);

@@ -122,6 +122,8 @@ namespace Spaces.Tests
             Assert.Equal(uc.BlogID, Cacher.GetUser(account).Config.BlogID);
             Assert.Null(Users.GetUser("nobody-" + account));
             Assert.Null(Users.GetUserConfigByBlogID(-5));
+            Assert.Null(Cacher.GetUserByBlogID(-5));
+            Assert.Null(Cacher.GetUserConfig("nobody-" + account));
         }
 
         [Fact]

@@ -1,4 +1,7 @@
 using System;
+using System.Drawing;
+using System.IO;
+using System.Text.RegularExpressions;
 using System.Web;
 using Spaces;
 using Spaces.Blog;
@@ -8,6 +11,12 @@ namespace Spaces.Tests
 {
     public class RuleTests
     {
+        // The site's configuration is put in place first, before any rule reads a setting.
+        public RuleTests()
+        {
+            TestWeb.Request("default.aspx", "");
+        }
+
         [Fact]
         public void EncryptedIdsRoundTripAndStandInAnAddress()
         {
@@ -42,6 +51,8 @@ namespace Spaces.Tests
             TestWeb.Request("view.aspx", "FileID=nothex");
             Assert.Equal(-1, SelroRelContext.Current.FileID);
             Assert.Equal(string.Empty, SelroRelContext.Current.Account);
+            TestWeb.Request("view.aspx", "");
+            Assert.Equal("?Page=2", PageParam.AddPageParams("Page", "2"));
         }
 
         [Fact]
@@ -90,6 +101,49 @@ namespace Spaces.Tests
             Assert.False(Utils.CheckFolder("a.b"));
             Assert.Equal("abcde...txt", Utils.FormatFileName("abcdefgh.x.txt", 5));
             Assert.Equal("ab.txt", Utils.FormatFileName("ab.txt", 5));
+            Assert.True(Regex.IsMatch("ab12", RegExp.IS_NUMBER_LETTER));
+            Assert.False(Regex.IsMatch("ab-12", RegExp.IS_NUMBER_LETTER));
+        }
+
+        [Fact]
+        public void CopyDirKeepsTheSource()
+        {
+            string from = Path.Combine(Path.GetTempPath(), "copydir" + Guid.NewGuid().ToString("N"));
+            string to = from + "copy";
+            Directory.CreateDirectory(Path.Combine(from, "sub"));
+            File.WriteAllText(Path.Combine(from, "a.txt"), "a");
+            File.WriteAllText(Path.Combine(from, "sub", "b.txt"), "b");
+            Utils.CopyDir(from, to);
+            Assert.Equal("a", File.ReadAllText(Path.Combine(to, "a.txt")));
+            Assert.Equal("b", File.ReadAllText(Path.Combine(to, "sub", "b.txt")));
+            Assert.True(File.Exists(Path.Combine(from, "sub", "b.txt")));
+            Utils.CopyDir(from + "none", to);
+            Directory.Delete(from, true);
+            Directory.Delete(to, true);
+        }
+
+        [Fact]
+        public void TallImageShrinksToFourHundredFiftyHigh()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "thumb" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            string big = Path.Combine(dir, "tall.jpg");
+            using (Bitmap b = new Bitmap(200, 900)) b.Save(big, System.Drawing.Imaging.ImageFormat.Jpeg);
+            string small = Utils.GetSmallImage(big);
+            using (Image i = Image.FromFile(Path.Combine(dir, small)))
+            {
+                Assert.Equal(100, i.Width);
+                Assert.Equal(450, i.Height);
+            }
+            Directory.Delete(dir, true);
+        }
+
+        [Fact]
+        public void DateDiffUnits()
+        {
+            DateTime start = new DateTime(2020, 1, 1);
+            Assert.Equal(4, Utils.DateDiff("q", start, start.AddYears(1)));
+            Assert.Equal(TimeSpan.TicksPerHour, Utils.DateDiff("t", start, start.AddHours(1)));
         }
 
         [Fact]
@@ -111,6 +165,10 @@ namespace Spaces.Tests
             Assert.Null(Formatter.FilterScript(null));
             Assert.Equal("see <a target=\"_new\" href=\"http://example.org/x\">http://example.org/x</a>",
                 Formatter.EnableUrls("see http://example.org/x"));
+            Assert.Equal("<img src=\"a.png\">", Formatter.FilterScript("<img src=\"a.png\" onload=\"show()\">"));
+            Assert.Equal("<a href=\"void(0)\">x</a>", Formatter.FilterScript("<a href=\"javascript:void(0)\">x</a>"));
+            string link = "<a target=\"_new\" href=\"http://example.org/x\">http://example.org/x</a>";
+            Assert.Equal(link + " and " + link, Formatter.EnableUrls("http://example.org/x and http://example.org/x"));
 
             TestWeb.Request("default.aspx", "");
             Assert.Equal("&lt;b&gt;<br>x", Formatter.SafeFormat("<b>\nx"));

@@ -50,11 +50,10 @@ namespace Spaces.BBS
                 }
             }
 
-            // This pass reads group.ID, so the header loop must run first. Child forums keep the
-            // cached list order.
+            // Child forums keep the cached list order.
             foreach (Forum f in list)
             {
-                if (f.ParentID == group.ID)
+                if (f.ParentID == groupID)
                 {
                     group.Forums.Add(f);
                 }
@@ -122,7 +121,7 @@ namespace Spaces.BBS
 
             foreach (Forum f in list)
             {
-                if (f.ParentID == group.ID)
+                if (f.ParentID == ID)
                 {
                     group.Forums.Add(f);
                 }

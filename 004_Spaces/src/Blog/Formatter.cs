@@ -23,9 +23,9 @@ namespace Spaces.Blog
 
 			// script标签的样式有<script></script>和<script />两种， 因此作以下处理
 			// 首先去除<script></script>标签
-			string pattern = @"(?i)<script([^>])*>(\w|\W)*</script([^>])*>";
-			// The greedy (\w|\W)* runs from the first opening tag to the last closing tag, so text
-			// between two script blocks is removed too.
+			string pattern = @"(?i)<script([^>])*>(\w|\W)*?</script([^>])*>";
+			// The lazy (\w|\W)*? stops at the first closing tag, so text between two script blocks
+			// stays.
 			content = Regex.Replace(content, pattern, string.Empty, RegexOptions.IgnoreCase );
 
 			// 然后处理<script />，因为此表签一定不可能带结尾标签，因此直接替换这个标签开关部分
@@ -36,21 +36,24 @@ namespace Spaces.Blog
 
 			// 最后去除</script>标签
 			pattern = @"</script>";
-			return Regex.Replace(content, pattern, string.Empty, RegexOptions.IgnoreCase );
+			content = Regex.Replace(content, pattern, string.Empty, RegexOptions.IgnoreCase );
+
+			// 再去除其他标签上的事件属性(onclick等)和javascript:、vbscript:地址
+			pattern = @"(?<=<[^>]*)(\son\w+\s*=\s*(""[^""]*""|'[^']*'|[^\s>]*)|(java|vb)script\s*:)";
+			while( Regex.IsMatch(content, pattern, RegexOptions.IgnoreCase) )
+			{
+				content = Regex.Replace(content, pattern, string.Empty, RegexOptions.IgnoreCase );
+			}
+			return content;
 		}
 
 		public static string EnableUrls( string text )
 		{
 			string pattern = @"(http|ftp|https):\/\/[\w]+(.[\w]+)([\w\-\.,@?^=%&amp;:/~\+#]*[\w\-\@?^=%&amp;/~\+#])";
 			// Compiled makes the first call slower and later matches faster.
-			MatchCollection mcollection = Regex.Matches( text, pattern, RegexOptions.IgnoreCase | RegexOptions.Compiled );
-			
-			foreach( Match mcurrent in mcollection )
-			{
-				text = text.Replace( mcurrent.ToString(), "<a target=\"_new\" href=\"" + mcurrent.ToString() + "\">" + mcurrent.ToString() + "</a>" );
-			}
-
-			return text;
+			// Each match is replaced once where it stands, so a link given twice is not linked again
+			// inside the anchors already written.
+			return Regex.Replace( text, pattern, "<a target=\"_new\" href=\"$0\">$0</a>", RegexOptions.IgnoreCase | RegexOptions.Compiled );
 		}
 
 		/// <summary>
