@@ -18,6 +18,14 @@ namespace System.Data.OleDb
     {
         internal string Name;
         public object Value { get; set; }
+
+        public OleDbParameter() { }
+
+        public OleDbParameter(string name, object value)
+        {
+            Name = name;
+            Value = value;
+        }
     }
 
     public sealed class OleDbParameterCollection

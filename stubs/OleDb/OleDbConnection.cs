@@ -50,6 +50,7 @@ namespace System.Data.OleDb
         public override ConnectionState State { get { return Inner.State; } }
         public override void ChangeDatabase(string databaseName) { Inner.ChangeDatabase(databaseName); }
         protected override DbTransaction BeginDbTransaction(IsolationLevel isolationLevel) { return Inner.BeginTransaction(isolationLevel); }
+        public new OleDbTransaction BeginTransaction() { return new OleDbTransaction { Connection = this, Inner = Inner.BeginTransaction() }; }
         protected override DbCommand CreateDbCommand() { return Inner.CreateCommand(); }
     }
 
@@ -57,6 +58,7 @@ namespace System.Data.OleDb
     public sealed class OleDbTransaction
     {
         internal SqliteTransaction Inner;
+        public OleDbConnection Connection { get; internal set; }
         public void Commit() { Inner.Commit(); }
         public void Rollback() { Inner.Rollback(); }
     }

@@ -277,6 +277,9 @@ namespace Spaces.Tests
             Assert.Equal(PostType.Comment, latest[0].PostType);
             Assert.Equal(2, Users.GetUserConfig(uc.Account).NewComments.Count);
 
+            Blogs.UpdatePost(Blogs.GetPost(post.ID));
+            Assert.Equal(2, Blogs.GetPost(post.ID).FeedBackCount);
+
             Blogs.DelPost(c1.ID);
             Assert.Equal(new[] { "two" }, Blogs.GetFeedBack(post.ID).ConvertAll(d => d.Text));
             Assert.Equal(1, Blogs.GetPost(post.ID).FeedBackCount);
@@ -614,10 +617,41 @@ namespace Spaces.Tests
             live.Limits = "LR";
             live.Password = live.Description = "";
             Directorys.CreateDirectory(live, false);
+            live.Directory = "/Musical";
+            live.ParentID = uc.RootDirID;
+            Directorys.CreateDirectory(live, false);
             music.Directory = "/Songs";
             Directorys.UpdateDirectory(music);
             Assert.Equal("/Songs", Directorys.GetDirectory(music.DirectoryID).Directory);
             Assert.Equal("/Songs/Live", Assert.Single(Directorys.GetDirectorys(account, music.DirectoryID)).Directory);
+            Assert.Contains(Directorys.GetDirectorys(account, uc.RootDirID), x => x.Directory == "/Musical");
+
+            UserDirectory root = Directorys.GetUserRootDirectory(account);
+            root.Limits = "L";
+            Directorys.UpdateDirectory(root);
+            Assert.Equal("L", Users.GetUserConfig(account).GuestLimits);
+        }
+
+        /// <summary>The provider's own statements: in a transaction, with the new row's ID, and failing aloud.</summary>
+        [Fact]
+        public void StatementsInTransactionsAndTheirErrors()
+        {
+            string account = NewAccount("t");
+            Register(account);
+            Spaces.Data.AccessDataProvider db = (Spaces.Data.AccessDataProvider)SpacesDataProvider.Instance();
+            string title = "UPDATE [User_UserConfig] SET [Title]='{0}' WHERE [Account]='" + account + "'";
+            db.BeginTrans();
+            db.ExeSql(string.Format(title, "undone"));
+            db.RollbackTrans();
+            Assert.Equal("Space of " + account, Users.GetUserConfig(account).Title);
+            db.BeginTrans();
+            db.ExeSql(string.Format(title, "kept"));
+            db.CommitTrans();
+            Assert.Equal("kept", Users.GetUserConfig(account).Title);
+
+            int id = db.ExeSql("INSERT INTO [User_Links]([Account], [LinkName], [UrlAddress], [NewWindow], [LinkType]) VALUES('" + account + "', 'a', 'b', 0, 0)", 0);
+            Assert.Equal("a", db.ExeSqlScalar("SELECT [LinkName] FROM [User_Links] WHERE [LinkID]=" + id));
+            Assert.ThrowsAny<Exception>(() => { db.ExecuteNonQuery("UPDATE [NoSuchTable] SET [Title]='x'"); });
         }
     }
 }

@@ -29,18 +29,25 @@ namespace Spaces.Data
             }
         }
 
+        // The transaction keeps its own open connection, which the statements below use until
+        // it is committed or rolled back.
         public virtual void BeginTrans()
         {
+            OleDbConnection cnn = GetOleDbConnection();
+            cnn.Open();
+            _trans = cnn.BeginTransaction();
             isTransaction = true;
         }
         public virtual void CommitTrans()
         {
             _trans.Commit();
+            _trans.Connection.Dispose();
             isTransaction = false;
         }
         public virtual void RollbackTrans()
         {
             _trans.Rollback();
+            _trans.Connection.Dispose();
             isTransaction = false;
         }
         // ============================================================
@@ -54,15 +61,11 @@ namespace Spaces.Data
                 cmd.Connection = cnn;
                 if (isTransaction)
                 {
+                    cmd.Connection = _trans.Connection;
                     cmd.Transaction = _trans;
                 }
                 cmd.CommandText = sql;
-                try
-                {
-                    cmd.ExecuteNonQuery();
-                }
-                catch
-                { }
+                cmd.ExecuteNonQuery();
             }
                         finally
             {
@@ -82,11 +85,15 @@ namespace Spaces.Data
             cmd.Connection = cnn;
             if (isTransaction)
             {
+                cmd.Connection = _trans.Connection;
                 cmd.Transaction = _trans;
             }
-            cmd.CommandText = sql + "select @@identity as 'identity'";
+            // Jet runs one statement a command, so the identity is asked for after the insert.
+            cmd.CommandText = sql;
             try
             {
+                cmd.ExecuteNonQuery();
+                cmd.CommandText = "select @@identity as 'identity'";
                 using (OleDbDataReader dr = cmd.ExecuteReader())
                 {
                     if (dr.Read())
@@ -149,19 +156,14 @@ namespace Spaces.Data
             myCommand.Connection = this.GetOleDbConnection();
             if (isTransaction)
             {
+                myCommand.Connection = _trans.Connection;
                 myCommand.Transaction = _trans;
             }
             DataSet ds = new DataSet();
             OleDbDataAdapter ap = new OleDbDataAdapter();
             myCommand.CommandText = sql;
             ap.SelectCommand = myCommand;
-            try
-            {
-                ap.Fill(ds);
-            }
-            catch
-            {
-            }
+            ap.Fill(ds);
             return ds;
         }
         public virtual DataTable GetDataTable(string sql)
@@ -170,6 +172,7 @@ namespace Spaces.Data
             myCommand.Connection = GetOleDbConnection();
             if (isTransaction)
             {
+                myCommand.Connection = _trans.Connection;
                 myCommand.Transaction = _trans;
             }
 
@@ -177,12 +180,7 @@ namespace Spaces.Data
             OleDbDataAdapter ap = new OleDbDataAdapter();
             myCommand.CommandText = sql;
             ap.SelectCommand = myCommand;
-            try
-            {
-                ap.Fill(dt);
-            }
-            catch
-            { }
+            ap.Fill(dt);
             return dt;
 
         }
@@ -194,9 +192,14 @@ namespace Spaces.Data
             myCommand.CommandType = CommandType.StoredProcedure;
             foreach (SqlParameter param in p_SqlParameterArray)
             {
-                myCommand.Parameters.Add(param);
+                myCommand.Parameters.Add(new OleDbParameter(param.ParameterName, param.Value));
             }
-            myCommand.ExecuteNonQuery();
+            using (OleDbConnection cnn = GetOleDbConnection())
+            {
+                cnn.Open();
+                myCommand.Connection = cnn;
+                myCommand.ExecuteNonQuery();
+            }
         }
 
         public virtual DataSet ExeProcedure(string p_ProcedureName, SqlParameter[] p_SqlParameterArray, int p_TableIndex)
@@ -748,9 +751,9 @@ WHERE [ID]=?";
                 cmd.Parameters.Add("SourceName", OleDbType.VarWChar, 255, "SourceName").Value = blog.SourceName;
                 cmd.Parameters.Add("ParentID", OleDbType.Integer, 4, "ParentID").Value = blog.ParentID;
                 cmd.Parameters.Add("Tags", OleDbType.VarWChar, 255, "Tags").Value = Utils.TagsToString(blog.Tags);
-                cmd.Parameters.Add("FeedBackCount", OleDbType.Integer, 4, "FeedBackCount").Value = 0;
+                cmd.Parameters.Add("FeedBackCount", OleDbType.Integer, 4, "FeedBackCount").Value = blog.FeedBackCount;
                 cmd.Parameters.Add("DateAdded", OleDbType.VarWChar, 30, "DateAdded").Value = blog.DateAdded.ToString();
-                cmd.Parameters.Add("DateUpdated", OleDbType.VarWChar, 30, "DateUpdated").Value = blog.DateAdded.ToString();
+                cmd.Parameters.Add("DateUpdated", OleDbType.VarWChar, 30, "DateUpdated").Value = blog.DateUpdated.ToString();
                 cmd.Parameters.Add("ID", OleDbType.Integer, 4, "ID").Value = blog.ID;
                 cmd.ExecuteNonQuery();
 
@@ -969,7 +972,7 @@ WHERE Blog_Content.ID={0}", p.ParentID);
                 int startIndex = p.PageSize * p.PageIndex - p.PageSize;
                 int endIndex = startIndex + p.PageSize;
                 StringBuilder ids = new StringBuilder();
-                if (TotalRecords >= startIndex)
+                if (TotalRecords > startIndex)
                 {
                     for (int i = startIndex; i < TotalRecords && i < endIndex; i++)
                     {
@@ -1795,9 +1798,9 @@ WHERE [ID]=?";
                 cmd.Parameters.Add("SourceName", OleDbType.VarWChar, 255, "SourceName").Value = blog.SourceName;
                 cmd.Parameters.Add("ParentID", OleDbType.Integer, 4, "ParentID").Value = blog.ParentID;
                 cmd.Parameters.Add("Tags", OleDbType.VarWChar, 255, "Tags").Value = tags.ToString();
-                cmd.Parameters.Add("FeedBackCount", OleDbType.Integer, 4, "FeedBackCount").Value = 0;
+                cmd.Parameters.Add("FeedBackCount", OleDbType.Integer, 4, "FeedBackCount").Value = blog.FeedBackCount;
                 cmd.Parameters.Add("DateAdded", OleDbType.VarWChar, 30, "DateAdded").Value = blog.DateAdded.ToString();
-                cmd.Parameters.Add("DateUpdated", OleDbType.VarWChar, 30, "DateUpdated").Value = blog.DateAdded.ToString();
+                cmd.Parameters.Add("DateUpdated", OleDbType.VarWChar, 30, "DateUpdated").Value = blog.DateUpdated.ToString();
                 cmd.Parameters.Add("ID", OleDbType.Integer, 4, "ID").Value = blog.ID;
                 cmd.ExecuteNonQuery();
 
@@ -2040,7 +2043,7 @@ where b.BlogID=c.BlogID and b.ID={0}",
                 int startIndex = p.PageSize * p.PageIndex - p.PageSize;
                 int endIndex = (startIndex + p.PageSize);
                 StringBuilder ids = new StringBuilder();
-                if (TotalRecords >= startIndex)
+                if (TotalRecords > startIndex)
                 {
                     for (int i = startIndex; i < TotalRecords && i < endIndex; i++)
                     {
@@ -2104,7 +2107,7 @@ where b.BlogID=c.BlogID and b.[ID] in ({0}) order by b.dateadded desc"
                 int startIndex = p.PageSize * p.PageIndex - p.PageSize;
                 int endIndex = (startIndex + p.PageSize);
                 StringBuilder ids = new StringBuilder();
-                if (TotalRecords >= startIndex)
+                if (TotalRecords > startIndex)
                 {
                     for (int i = startIndex; i < TotalRecords && i < endIndex; i++)
                     {
@@ -2402,7 +2405,7 @@ VALUES({0},{1},{2},{3},{4}, now())";
                 int startIndex = p.PageSize * p.PageIndex - p.PageSize;
                 int endIndex = (startIndex + p.PageSize);
                 StringBuilder ids = new StringBuilder();
-                if (TotalRecords >= startIndex)
+                if (TotalRecords > startIndex)
                 {
                     for (int i = startIndex; i < TotalRecords && i < endIndex; i++)
                     {
@@ -2484,7 +2487,7 @@ ORDER BY [ID] DESC";
                 int startIndex = p.PageSize * p.PageIndex - p.PageSize;
                 int endIndex = (startIndex + p.PageSize);
                 StringBuilder ids = new StringBuilder();
-                if (TotalRecords >= startIndex)
+                if (TotalRecords > startIndex)
                 {
                     for (int i = startIndex; i < TotalRecords && i < endIndex; i++)
                     {
@@ -2694,7 +2697,7 @@ DirectoryID in(SELECT [DirectoryID] FROM [SelroRel_Directory] where [Account]='{
                 int startIndex = p.PageSize * p.PageIndex - p.PageSize;
                 int endIndex = (startIndex + p.PageSize);
                 StringBuilder ids = new StringBuilder();
-                if (TotalRecords >= startIndex)
+                if (TotalRecords > startIndex)
                 {
                     for (int i = startIndex; i < TotalRecords && i < endIndex; i++)
                     {
@@ -3002,7 +3005,7 @@ VALUES(?, ?, ?,?,?,?,? ,?,?)";
                 {
                     sqlFormat = @"UPDATE [SelroRel_Directory] 
 Set [Directory]='{0}'+Right(Directory,len(Directory)-len(left(Directory,Len('{1}'))))
-WHERE Account='{2}' and left(Directory,len('{1}'))='{1}'";
+WHERE Account='{2}' and (Directory='{1}' or left(Directory,len('{1}')+1)='{1}/')";
                     cmd.CommandText = string.Format(sqlFormat, Utils.SqlInput(ud.Directory), SqlText(currentDir), SqlText(ud.Account));
                     cmd.ExecuteNonQuery();
                 }
@@ -3028,7 +3031,7 @@ WHERE [DirectoryID]=?";
                 cmd.Parameters["Password"].Value = ud.Password;
                 cmd.Parameters["Description"].Value = ud.Description;
                 cmd.Parameters["limits"].Value = ud.Limits;
-                cmd.Parameters["Updated"].Value = (ud.Created).ToString();
+                cmd.Parameters["Updated"].Value = DateTime.Now.ToString();
                 cmd.Parameters["DirectoryID"].Value = ud.DirectoryID;
 
                 cmd.ExecuteNonQuery();
@@ -3039,6 +3042,9 @@ WHERE [DirectoryID]=?";
 SET  [GuestLimits]=?
 WHERE [Account]=?";
                     cmd.CommandText = sqlFormat;
+                    cmd.Parameters.Clear();
+                    cmd.Parameters.Add("GuestLimits", OleDbType.VarWChar, 20, "GuestLimits").Value = ud.Limits;
+                    cmd.Parameters.Add("Account", OleDbType.VarWChar, 50, "Account").Value = ud.Account;
                     cmd.ExecuteNonQuery();
                 }
             }
