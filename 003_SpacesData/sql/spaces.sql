@@ -478,6 +478,11 @@ END $$
 CREATE PROCEDURE SelroRel_UpdateDirectory(IN Account VARCHAR(50), IN Directory VARCHAR(255), IN DirectoryID INT,
   IN ParentID INT, IN Attribute INT, IN Password VARCHAR(255), IN Description TEXT, IN limits VARCHAR(10))
 BEGIN
+  DECLARE old VARCHAR(255);
+  SELECT d.Directory INTO old FROM SelroRel_Directory d WHERE d.DirectoryID = DirectoryID;
+  -- A renamed folder's subfolders take the new name in their paths.
+  UPDATE SelroRel_Directory d SET d.Directory = CONCAT(Directory, SUBSTRING(d.Directory, CHAR_LENGTH(old) + 1))
+  WHERE d.Account = Account AND LEFT(d.Directory, CHAR_LENGTH(old) + 1) = CONCAT(old, '/');
   UPDATE SelroRel_Directory d SET d.Account = Account, d.Directory = Directory, d.ParentID = ParentID,
     d.Attribute = Attribute, d.Password = Password, d.Description = IFNULL(Description, ''), d.Limits = limits,
     d.Updated = NOW()

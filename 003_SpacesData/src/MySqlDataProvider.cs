@@ -1127,8 +1127,9 @@ c inner join `Blog_Config` bc on (bc.BlogID=c.BlogID)
                         list.Add(DataHelp.LoadDayBook(dr));
                     }
                     dr.NextResult();
-                    TotalRecords = (int)cmd.Parameters["?Count"].Value;
                 }
+                // Output parameters are filled once the reader is closed.
+                TotalRecords = (int)cmd.Parameters["?Count"].Value;
                 return list;
             }
         }
@@ -1401,8 +1402,9 @@ c inner join `Blog_Config` bc on (bc.BlogID=c.BlogID)
                         list.Add(DataHelp.LoadBbsPost(dr));
                     }
                     dr.NextResult();
-                    TotalRecords = (int)cmd.Parameters["?Count"].Value;
                 }
+                // Output parameters are filled once the reader is closed.
+                TotalRecords = (int)cmd.Parameters["?Count"].Value;
                 return list;
             }
         }
@@ -1426,8 +1428,9 @@ c inner join `Blog_Config` bc on (bc.BlogID=c.BlogID)
                         list.Add(DataHelp.LoadPostItem(dr));
                     }
                     dr.NextResult();
-                    TotalRecords = (int)cmd.Parameters["?Count"].Value;
                 }
+                // Output parameters are filled once the reader is closed.
+                TotalRecords = (int)cmd.Parameters["?Count"].Value;
                 return list;
             }
         }

@@ -355,6 +355,30 @@ namespace Spaces.Tests
             Assert.Throws<ArgumentException>(() => Directorys.CreateDirectory(d, true));
         }
 
+        /// <summary>Renaming a folder renames the folders under it, and no sibling that starts with its name.</summary>
+        [Fact]
+        public void RenamingAFolderRenamesItsSubfolders()
+        {
+            string account = NewAccount("v");
+            UserConfig uc = Register(account);
+            UserDirectory music = Directorys.GetDirectorys(account, uc.RootDirID).Find(x => x.Directory == "/Music");
+            UserDirectory live = new UserDirectory();
+            live.Account = account;
+            live.Directory = "/Music/Live";
+            live.ParentID = music.DirectoryID;
+            live.Limits = "LR";
+            live.Password = live.Description = "";
+            Directorys.CreateDirectory(live, false);
+            live.Directory = "/Musical";
+            live.ParentID = uc.RootDirID;
+            Directorys.CreateDirectory(live, false);
+            music.Directory = "/Songs";
+            Directorys.UpdateDirectory(music);
+            Assert.Equal("/Songs", Directorys.GetDirectory(music.DirectoryID).Directory);
+            Assert.Equal("/Songs/Live", Assert.Single(Directorys.GetDirectorys(account, music.DirectoryID)).Directory);
+            Assert.Contains(Directorys.GetDirectorys(account, uc.RootDirID), x => x.Directory == "/Musical");
+        }
+
         protected static UserFile AddFile(UserConfig uc, string folder, string name)
         {
             UserDisk disk = SpacesDataProvider.Instance().GetUserDiskByName(uc.RootDirID, folder);
@@ -603,29 +627,12 @@ namespace Spaces.Tests
             Assert.Equal(uc.Account, Assert.Single(Cast(Blogs.GetNewUpdateBlog(1)))["Account"]);
         }
 
-        /// <summary>Renaming a folder renames the folders under it: Jet's Left, Right, Len and + on text.</summary>
+        /// <summary>Updating the root folder sets the space's guest limits.</summary>
         [Fact]
-        public void RenamingAFolderRenamesItsSubfolders()
+        public void UpdatingTheRootFolderSetsTheGuestLimits()
         {
-            string account = NewAccount("v");
-            UserConfig uc = Register(account);
-            UserDirectory music = Directorys.GetDirectorys(account, uc.RootDirID).Find(x => x.Directory == "/Music");
-            UserDirectory live = new UserDirectory();
-            live.Account = account;
-            live.Directory = "/Music/Live";
-            live.ParentID = music.DirectoryID;
-            live.Limits = "LR";
-            live.Password = live.Description = "";
-            Directorys.CreateDirectory(live, false);
-            live.Directory = "/Musical";
-            live.ParentID = uc.RootDirID;
-            Directorys.CreateDirectory(live, false);
-            music.Directory = "/Songs";
-            Directorys.UpdateDirectory(music);
-            Assert.Equal("/Songs", Directorys.GetDirectory(music.DirectoryID).Directory);
-            Assert.Equal("/Songs/Live", Assert.Single(Directorys.GetDirectorys(account, music.DirectoryID)).Directory);
-            Assert.Contains(Directorys.GetDirectorys(account, uc.RootDirID), x => x.Directory == "/Musical");
-
+            string account = NewAccount("g");
+            Register(account);
             UserDirectory root = Directorys.GetUserRootDirectory(account);
             root.Limits = "L";
             Directorys.UpdateDirectory(root);
