@@ -43,13 +43,14 @@ namespace LanguagePack
                 throw new ApplicationException(string.Format("{0} is missing!", sourceFilePath));
             }
             Message msg;
-            // Comment nodes are not skipped here, so a comment under root makes Message fail on
-            // its missing attributes.
             foreach (XmlNode node in doc.SelectSingleNode("root").ChildNodes)
             {
-                msg = new Message(node);
-                // A repeated id keeps the last entry in the file.
-                textDict[msg.MessageID] = msg;
+                if (node.NodeType != XmlNodeType.Comment)
+                {
+                    msg = new Message(node);
+                    // A repeated id keeps the last entry in the file.
+                    textDict[msg.MessageID] = msg;
+                }
             }
         }
 
@@ -272,9 +273,9 @@ namespace LanguagePack
         {
             this.textDict = new Dictionary<string, Dictionary<string, string>>();
             this.languageDict = new Dictionary<string, string>();
-            // The result is discarded, so workingPath must already end with a backslash before
-            // "language.xml" is appended.
-            workingPath.EndsWith("\\");
+            // "language.xml" is appended directly, so a trailing separator is added when absent.
+            if (!workingPath.EndsWith(Path.DirectorySeparatorChar.ToString()))
+                workingPath += Path.DirectorySeparatorChar;
             string fileName = string.Format("{0}language.xml", workingPath);
             if (!File.Exists(fileName))
             {
@@ -295,6 +296,8 @@ namespace LanguagePack
         public wText(string workingPath, string language)
         {
             this.m_Language = language;
+            if (!workingPath.EndsWith(Path.DirectorySeparatorChar.ToString()))
+                workingPath += Path.DirectorySeparatorChar;
             // textDict is never assigned in this constructor, so this is always true and WText.xml
             // is always required.
             if (this.textDict == null)
@@ -315,12 +318,12 @@ namespace LanguagePack
     }
 
     /// <summary>
-    /// The language list is a shared static, so concurrent requests can rebuild it at the same
-    /// time.
+    /// The language list is a shared static; it is rebuilt under a lock, one request at a time.
     /// </summary>
     public class Resources
     {
         private static Dictionary<string, string> supportLanguage = new Dictionary<string, string>();
+        private static readonly object supportLanguageLock = new object();
         const string lkey = "spaces_System_lanauage{0}";
 
         public static Text GetText(string language, string workingPath)
@@ -338,7 +341,7 @@ namespace LanguagePack
                 else
                     return null;
             }
-            else
+            else lock (supportLanguageLock)
             {
                 // The language list is replaced on every cache miss, so the ContainsKey check
                 // below is always false and language.xml is always reread here.
@@ -379,12 +382,15 @@ namespace LanguagePack
             {
                 // Loads only when empty, so a file with no language entries is reread on every
                 // access.
-                if (supportLanguage.Count < 1)
+                lock (supportLanguageLock)
                 {
-                    string fileName = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Languages", "language.xml");
-                    LoadSupportLanguage(fileName);
+                    if (supportLanguage.Count < 1)
+                    {
+                        string fileName = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Languages", "language.xml");
+                        LoadSupportLanguage(fileName);
+                    }
+                    return supportLanguage;
                 }
-                return supportLanguage;
             }
         }
 
@@ -432,18 +438,21 @@ namespace LanguagePack
                 throw new ApplicationException(string.Format("{0} is missing!", sourceFilePath));
             }
             string id;
+            // Filled apart and then put in place whole, so a reader never sees it half loaded.
+            Dictionary<string, string> dict = new Dictionary<string, string>();
             foreach (XmlNode node in doc.SelectSingleNode("root").ChildNodes)
             {
                 if (node.NodeType != XmlNodeType.Comment)
                 {
                     id = node.Attributes["name"].Value;
                     // A repeated name keeps the last value in the file.
-                    if (!textDict.ContainsKey(id))
-                        textDict.Add(id, node.InnerText);
+                    if (!dict.ContainsKey(id))
+                        dict.Add(id, node.InnerText);
                     else
-                        textDict[id] = node.InnerText;
+                        dict[id] = node.InnerText;
                 }
             }
+            textDict = dict;
         }
 
         public string SourceFilePath

@@ -105,6 +105,19 @@ namespace Spaces.Tests
             Assert.Equal("保存", ResourceManager.GetString(root, "zh-CN")["Save"]);
             Assert.Equal("出错了", ((Message)ResourceManager.GetMessage(root, "zh-CN")[2]).Title);
             Assert.Equal("您的操作已完成。", new Messages("zh-CN", Path.Combine(root, "zh-CN", "Messages.xml"))[1].Body);
+
+            string commented = Path.GetTempFileName();
+            File.WriteAllText(commented, "<root><!-- done --><message id=\"1\"><title>t</title><body>b</body></message></root>");
+            Assert.Equal("b", new Messages("zh-CN", commented)[1].Body);
+            File.Delete(commented);
+
+            // Requests that miss the cache together each rebuild the language list.
+            System.Threading.Tasks.Parallel.For(0, 200, i =>
+            {
+                HttpRuntime.Cache.Remove("spaces_System_lanauagezh-CN");
+                Assert.Equal("首页", Resources.GetText("zh-CN", root)["Home"]);
+            });
+            Assert.Equal("简体中文", Resources.SupportLanguages["zh-CN"]);
         }
 
         [Fact]
