@@ -170,7 +170,6 @@ namespace Spaces.Tests
             string link = "<a target=\"_new\" href=\"http://example.org/x\">http://example.org/x</a>";
             Assert.Equal(link + " and " + link, Formatter.EnableUrls("http://example.org/x and http://example.org/x"));
 
-            TestWeb.Request("default.aspx", "");
             Assert.Equal("&lt;b&gt;<br>x", Formatter.SafeFormat("<b>\nx"));
         }
     }

@@ -56,7 +56,8 @@ namespace Spaces.Data
             OleDbConnection cnn = GetOleDbConnection();
             try
             {
-                cnn.Open();
+                // In a transaction the statement runs on the transaction's connection instead.
+                if (!isTransaction) cnn.Open();
                 OleDbCommand cmd = new OleDbCommand();
                 cmd.Connection = cnn;
                 if (isTransaction)
@@ -80,7 +81,7 @@ namespace Spaces.Data
             OleDbConnection cnn = GetOleDbConnection();
             try
             {
-            cnn.Open();
+            if (!isTransaction) cnn.Open();
             OleDbCommand cmd = new OleDbCommand();
             cmd.Connection = cnn;
             if (isTransaction)
