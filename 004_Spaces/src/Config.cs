@@ -19,7 +19,7 @@ namespace Spaces
         /// loads.
         /// </summary>
         private string uploadFilesPath = "/Upload/";
-        private string defaultLanuage;
+        private string defaultLanguage;
         private string defaultDomain;
         private string defaultMusic;
         private string defaultAlbum;
@@ -45,15 +45,15 @@ namespace Spaces
         /// </summary>
         internal void GetProviders(XmlNode node)
         {
-            foreach (XmlNode node2 in node.ChildNodes)
+            foreach (XmlNode child in node.ChildNodes)
             {
-                switch (node2.Name)
+                switch (child.Name)
                 {
                     case "add":
-                        this.providers.Add(node2.Attributes["name"].Value, new Provider(node2.Attributes));
+                        this.providers.Add(child.Attributes["name"].Value, new Provider(child.Attributes));
                         break;
                     case "remove":
-                        this.providers.Remove(node2.Attributes["name"].Value);
+                        this.providers.Remove(child.Attributes["name"].Value);
                         break;
                     case "clear":
                         this.providers.Clear();
@@ -73,7 +73,7 @@ namespace Spaces
             this.uploadFilesPath = attributes["uploadFilesPath"].Value;
             this.connectionString = attributes["connectionString"].Value;
             this.siteFilesPath = attributes["siteFilesPath"].Value;
-            this.defaultLanuage = attributes["defaultLanguage"].Value;
+            this.defaultLanguage = attributes["defaultLanguage"].Value;
             this.defaultDomain = attributes["defaultDomain"].Value;
             // Prefixes a slash so the value reads as a drive path, e.g. "Music" becomes "/Music".
             // An attribute already starting with "/" ends up with two.
@@ -86,12 +86,11 @@ namespace Spaces
             this.blogAlbumPath = attributes["blogAlbumPath"].Value;
             this.blogAlbumUrl = attributes["blogAlbumUrl"].Value;
             // Only child elements named "providers" are read; other children are ignored.
-            foreach (XmlNode node2 in node.ChildNodes)
+            foreach (XmlNode child in node.ChildNodes)
             {
-                string name;
-                if (((name = node2.Name) != null) && (name == "providers"))
+                if (child.Name == "providers")
                 {
-                    this.GetProviders(node2);
+                    this.GetProviders(child);
                 }
             }
         }
@@ -200,7 +199,7 @@ namespace Spaces
         {
             get
             {
-                return this.defaultLanuage;
+                return this.defaultLanguage;
             }
         }
     }

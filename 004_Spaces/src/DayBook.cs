@@ -59,11 +59,11 @@ namespace Spaces
         /// <summary>
         /// 文章作者
         /// </summary>
-        private string username;
+        private string author;
         public string Author
         {
-            get { return username; }
-            set { username = value; }
+            get { return author; }
+            set { author = value; }
         }
 
         /// <summary>
@@ -134,25 +134,25 @@ namespace Spaces
         /// <summary>
         /// 最后更新的时间
         /// </summary>
-        private DateTime dataUpdated;
+        private DateTime dateUpdated;
         public DateTime DateUpdated
         {
-            get { return dataUpdated; }
-            set { dataUpdated = value; }
+            get { return dateUpdated; }
+            set { dateUpdated = value; }
         }
 
 
         /// <summary>
         /// 发表的时间
         /// </summary>
-        private DateTime dataAdded;
+        private DateTime dateAdded;
         /// <summary>
         /// DateAdded and DateUpdated hold DateTime.MinValue until they are set.
         /// </summary>
         public DateTime DateAdded
         {
-            get { return dataAdded; }
-            set { dataAdded = value; }
+            get { return dateAdded; }
+            set { dateAdded = value; }
         }
 
         /// <summary>

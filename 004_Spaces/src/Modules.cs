@@ -101,13 +101,13 @@ namespace Spaces
                 {
                     modules.RemoveChild(node);
                     xml.Save(configFile);
-                    RemovieRef(m);
+                    RemoveRef(m);
                     return;
                 }
             }
         }
 
-        private void RemovieRef(Module m)
+        private void RemoveRef(Module m)
         {
             foreach (Module mm in moduleList)
             {

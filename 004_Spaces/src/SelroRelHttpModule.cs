@@ -19,7 +19,7 @@ namespace Spaces
 
         private void application_BeginRequest(object sender, EventArgs e)
         {
-            string str;
+            string newPath;
             HttpApplication application = (HttpApplication) sender;
             HttpContext context = application.Context;
             // Application is dereferenced before this check, so only a null context is guarded
@@ -28,9 +28,9 @@ namespace Spaces
             {
                 string path = context.Request.Path;
                 string query = context.Request.Url.Query;
-                if (RewriteUrl(path, query, out str) && (str != null))
+                if (RewriteUrl(path, query, out newPath) && (newPath != null))
                 {
-                    context.RewritePath(str);
+                    context.RewritePath(newPath);
                 }
                 // Items.Add throws if the key already exists, so this must run once per request.
                 context.Items.Add("SelroRelContext", new SelroRelContext());

@@ -46,10 +46,10 @@ namespace Spaces
 		{
 			Cache cache = HttpRuntime.Cache;
 
-            Type downloadType = null;
-            Config context1 = Config.GetConfig();
+            Type providerType = null;
+            Config config = Config.GetConfig();
             // Arguments passed as null are filled one by one from the default provider's entry.
-            Provider provider = context1.Providers[context1.DefaultProvider];
+            Provider provider = config.Providers[config.DefaultProvider];
 
             if (connectionString == null)
             {
@@ -61,7 +61,7 @@ namespace Spaces
             }
             if (providerTypeName == null)
             {
-                providerTypeName = context1.Providers[context1.DefaultProvider].Type;
+                providerTypeName = config.Providers[config.DefaultProvider].Type;
             }
 
             // Only the constructor is cached, shared by all requests under the key DataProvider,
@@ -71,11 +71,11 @@ namespace Spaces
             {
                 try
                 {
-                    downloadType = Type.GetType(providerTypeName);
+                    providerType = Type.GetType(providerTypeName);
                     // The type needs a public constructor taking two strings, databaseOwner then
                     // connectionString. A type not found or a constructor missing both throw here
                     // and land in the catch.
-                    cache.Insert("DataProvider", downloadType.GetConstructor(new Type[] { typeof(string), typeof(string) }));
+                    cache.Insert("DataProvider", providerType.GetConstructor(new Type[] { typeof(string), typeof(string) }));
                 }
 
                 catch
@@ -88,7 +88,7 @@ namespace Spaces
                         context.Response.End();
                     }
                     else
-                        throw new ApplicationException("不能载入" + context1.DefaultProvider);
+                        throw new ApplicationException("不能载入" + config.DefaultProvider);
                 }
             }
 

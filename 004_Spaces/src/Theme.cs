@@ -10,7 +10,7 @@ namespace Spaces
     public class Theme
     {
         private string name;
-        private bool @dynamic;
+        private bool isDynamic;
         private string style;
         private string title;
         private string layout;
@@ -52,11 +52,11 @@ namespace Spaces
         {
             get
             {
-                return this.@dynamic;
+                return this.isDynamic;
             }
             set
             {
-                this.@dynamic = value;
+                this.isDynamic = value;
             }
         }
 

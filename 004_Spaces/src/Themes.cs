@@ -29,55 +29,55 @@ namespace Spaces
             // A null resolver stops the loader from fetching external DTDs or entities.
             document.XmlResolver = null;
             document.Load(path);
-            XmlNode node = document.SelectSingleNode("Themes");
-            foreach (XmlNode node2 in node.ChildNodes)
+            XmlNode themesNode = document.SelectSingleNode("Themes");
+            foreach (XmlNode themeNode in themesNode.ChildNodes)
             {
-                Theme item = new Theme();
+                Theme theme = new Theme();
                 // Name, Title, Rows, Style, OutlineMap and Description are required elements; a
                 // missing one throws NullReferenceException.
-                item.Name = node2["Name"].InnerText;
-                item.Title = node2["Title"].InnerText;
-                if (node2["Layout"] != null)
+                theme.Name = themeNode["Name"].InnerText;
+                theme.Title = themeNode["Title"].InnerText;
+                if (themeNode["Layout"] != null)
                 {
-                    item.Layout = node2["Layout"].InnerText;
+                    theme.Layout = themeNode["Layout"].InnerText;
                 }
                 else
                 {
                     // A missing Layout element falls back to "SymmetricTwoCol".
-                    item.Layout = "SymmetricTwoCol";
+                    theme.Layout = "SymmetricTwoCol";
                 }
                 try
                 {
                     // A missing or unreadable Dynamic element leaves the theme static rather than
                     // failing the load.
-                    item.Dynamic = bool.Parse(node2["Dynamic"].InnerText.Trim());
+                    theme.Dynamic = bool.Parse(themeNode["Dynamic"].InnerText.Trim());
                 }
                 catch
                 {
-                    item.Dynamic = false;
+                    theme.Dynamic = false;
                 }
-                foreach (XmlNode node5 in node2["Rows"])
+                foreach (XmlNode rowNode in themeNode["Rows"])
                 {
-                    bool flag = Convert.ToBoolean(node5["EnableDynamic"].InnerText);
-                    ThemeRow row = new ThemeRow(flag);
+                    bool enableDynamic = Convert.ToBoolean(rowNode["EnableDynamic"].InnerText);
+                    ThemeRow row = new ThemeRow(enableDynamic);
                     // Cells are read only for dynamic rows; a static row is added with no cells.
-                    if (flag && (node5["Cells"] != null))
+                    if (enableDynamic && (rowNode["Cells"] != null))
                     {
-                        foreach (XmlNode node4 in node5["Cells"])
+                        foreach (XmlNode cellNode in rowNode["Cells"])
                         {
                             ThemeCell cell = new ThemeCell();
-                            cell.ModuleName = node4["ModuleName"].InnerText;
-                            cell.Parameter = node4["Parameter"].InnerText;
+                            cell.ModuleName = cellNode["ModuleName"].InnerText;
+                            cell.Parameter = cellNode["Parameter"].InnerText;
                             row.Add(cell);
-                            item.EnableModules.Add(cell.ModuleName);
+                            theme.EnableModules.Add(cell.ModuleName);
                         }
                     }
-                    item.Rows.Add(row);
+                    theme.Rows.Add(row);
                 }
-                item.Style = node2["Style"].InnerText;
-                item.OutlineMap = node2["OutlineMap"].InnerText;
-                item.Description = node2["Description"].InnerText;
-                this.themeList.Add(item);
+                theme.Style = themeNode["Style"].InnerText;
+                theme.OutlineMap = themeNode["OutlineMap"].InnerText;
+                theme.Description = themeNode["Description"].InnerText;
+                this.themeList.Add(theme);
             }
             // Uses an absolute expiry of DateTime.MaxValue with no sliding expiry, so the entry
             // stays until it is evicted or replaced.

@@ -142,14 +142,14 @@ namespace Spaces
 
         public static string GetUpDir(string dir)
         {
-            string dir2 = string.Empty;
+            string upDir = string.Empty;
             //去掉最后一部分来计算上层目录
-            dir2 = dir.Substring(0, dir.LastIndexOf('/'));
-            if (!dir2.EndsWith("/"))
+            upDir = dir.Substring(0, dir.LastIndexOf('/'));
+            if (!upDir.EndsWith("/"))
             {
-                dir2 += "/";
+                upDir += "/";
             }
-            return dir2;
+            return upDir;
         }
 
         public static  User GetUserBySession()

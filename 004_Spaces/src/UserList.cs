@@ -17,12 +17,12 @@ namespace Spaces
             set { account = value; }
         }
 
-        UserListTyle listTyle;
+        UserListTyle listType;
 
         public UserListTyle ListType
         {
-            get { return listTyle; }
-            set { listTyle = value; }
+            get { return listType; }
+            set { listType = value; }
         }
 
         int id;

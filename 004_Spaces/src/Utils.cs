@@ -33,19 +33,19 @@ namespace Spaces
         {
             string[] strArray = "0,1,2,3,4,5,6,7,8,9".Split(Convert.ToChar(","));
             string str = "";
-            int num = -1;
+            int lastDigit = -1;
             Random random = new Random();
             for (int i = 0; i < length; i++)
             {
-                if (num != -1)
-                    random = new Random(num * i * ((int)DateTime.Now.Ticks));
-                int num2 = random.Next(10);
-                while (num == num2)
+                if (lastDigit != -1)
+                    random = new Random(lastDigit * i * ((int)DateTime.Now.Ticks));
+                int digit = random.Next(10);
+                while (lastDigit == digit)
                 {
-                    num2 = random.Next(10);
+                    digit = random.Next(10);
                 }
-                num = num2;
-                str = str + strArray[num2];
+                lastDigit = digit;
+                str = str + strArray[digit];
             }
             return str;
         }
@@ -1095,9 +1095,9 @@ namespace Spaces
 
                 //要生成的中等图片
 
-                float fNewHeightRatio = 0;
+                float fNewWidth = 0;
                 //高度达到450时，按450的比例计算
-                fNewHeightRatio = (float)(450 * myBitmap.Width) / (float)(myBitmap.Height);
+                fNewWidth = (float)(450 * myBitmap.Width) / (float)(myBitmap.Height);
 
                 int intNoNum = 0;
                 //累加得到的缩略图名称与
@@ -1107,7 +1107,7 @@ namespace Spaces
                     sNewFile = Path.GetFileNameWithoutExtension(bigImg) + intNoNum.ToString() + ext;
                 }
 
-                System.Drawing.Image newImage = myBitmap.GetThumbnailImage(Convert.ToInt32(fNewHeightRatio), 450, dCallBack, IntPtr.Zero);
+                System.Drawing.Image newImage = myBitmap.GetThumbnailImage(Convert.ToInt32(fNewWidth), 450, dCallBack, IntPtr.Zero);
                 newImage.Save(path + sNewFile, System.Drawing.Imaging.ImageFormat.Jpeg);
 
                 newImage.Dispose();

@@ -158,11 +158,11 @@ namespace Spaces.BBS
         /// <summary>
         /// Manager reads and writes this field.
         /// </summary>
-        private string manger;
+        private string manager;
         public string Manager
         {
-            get { return manger; }
-            set { manger = value; }
+            get { return manager; }
+            set { manager = value; }
         }
 
         /// <summary>
@@ -294,13 +294,13 @@ namespace Spaces.BBS
         }
 
         /// <summary>
-        /// ForumID reads and writes the moduleID field.
+        /// ForumID reads and writes the forumID field.
         /// </summary>
-        private int moduleID;
+        private int forumID;
         public int ForumID
         {
-            get { return moduleID; }
-            set { moduleID = value; }
+            get { return forumID; }
+            set { forumID = value; }
         }
 
         private int personalForumID;

@@ -10,7 +10,7 @@ namespace Spaces.BBS
         private string avatarImage;
         private string signature;
         private int rankID;
-        private string randName;
+        private string rankName;
         private string rankImage;
         private bool approved;
         private string theme;
@@ -88,11 +88,11 @@ namespace Spaces.BBS
         {
             get
             {
-                return this.randName;
+                return this.rankName;
             }
             set
             {
-                this.randName = value;
+                this.rankName = value;
             }
         }
 
