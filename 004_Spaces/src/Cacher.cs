@@ -74,9 +74,8 @@ namespace Spaces
         public static List<UserList> GetUserListByAccount(string account)
         {
             string key = String.Format(userListKey, account);
-            object obj = SelroRelContext.Current.Context.Cache[key];
             // The "as" cast treats an entry of another type under this key as a miss.
-            List<UserList> list = obj as List<UserList>;
+            List<UserList> list = SelroRelContext.Current.Context.Cache[key] as List<UserList>;
             if (list == null)
             {
                 list = SpacesDataProvider.Instance().GetUserListByAccount(account);
@@ -157,8 +156,7 @@ namespace Spaces
             string key = String.Format("new_New_Blogs_{0}", count);
             // Newest accounts come first, ordered by users.Created.
             string sql = "SELECT  top " + count + " bc.BlogID,uc.[Account], uc.[Title] FROM [User_UserConfig] uc join users on (uc.Account=users.Account) join [Blog_Config] bc on (bc.Account=users.Account) order by  users.[Created] desc";
-            object cache = SelroRelContext.Current.Context.Cache[key];
-            DataView dv = (DataView)cache;
+            DataView dv = (DataView)SelroRelContext.Current.Context.Cache[key];
             if (dv == null)
             {
                 dv = SpacesDataProvider.Instance().GetDataView(sql);
@@ -172,8 +170,7 @@ namespace Spaces
             string key = String.Format("new_New_Login_Blogs_{0}", count);
             // Most recent sign-ins come first, ordered by users.DateLastLogin.
             string sql = "SELECT  top " + count + " bc.BlogID,uc.[Account], uc.[Title] FROM [User_UserConfig] uc join users on (uc.Account=users.Account) join [Blog_Config] bc on (bc.Account=users.Account) order by   users.[DateLastLogin] desc";
-            object cache = SelroRelContext.Current.Context.Cache[key];
-            DataView dv = (DataView)cache;
+            DataView dv = (DataView)SelroRelContext.Current.Context.Cache[key];
             if (dv == null)
             {
                 dv = SpacesDataProvider.Instance().GetDataView(sql);

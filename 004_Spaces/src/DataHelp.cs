@@ -645,7 +645,7 @@ namespace Spaces
             if (dr["Description"] != DBNull.Value)
             {
                 list.Description = (string)dr["Description"];
-            };
+            }
             return list;
         }
 

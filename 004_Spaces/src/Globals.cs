@@ -58,7 +58,7 @@ namespace Spaces
             string key = "SiteUrls";
             if (HttpRuntime.Cache[key] == null)
             {
-                SiteUrls u = new SiteUrls();
+                new SiteUrls();
             }
             return (SiteUrls)HttpRuntime.Cache[key];
         }
@@ -68,7 +68,7 @@ namespace Spaces
             string key = "Modules";
             if (HttpRuntime.Cache[key] == null)
             {
-                Modules m = new Modules();
+                new Modules();
             }
             return (Modules)HttpRuntime.Cache[key];
         }

@@ -190,7 +190,7 @@ namespace Spaces
         public static int GetIntFromQueryString(HttpContext context, string key)
         {
             int ID = -1;
-            string id = (string)context.Request.QueryString[key];
+            string id = context.Request.QueryString[key];
             if (id == null)
                 return ID;
             try

@@ -88,7 +88,7 @@ namespace Spaces.Syndication
         {
             get
             {
-                if ((etag == null))
+                if (etag == null)
                 {
                     // Computed once, on first read, from LastModified in the current culture's
                     // format. Later changes to LastModified do not update it.
