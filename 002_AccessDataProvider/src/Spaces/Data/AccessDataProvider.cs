@@ -121,9 +121,9 @@ namespace Spaces.Data
                 dt = GetDataTable(sql);
                 if (dt.Rows.Count > 0)
                 {
-                    string retor = dt.Rows[0][0].ToString();
+                    string value = dt.Rows[0][0].ToString();
                     dt.Dispose();
-                    return retor;
+                    return value;
                 }
                 else
                 {
@@ -1059,7 +1059,7 @@ WHERE Blog_Content.ID={0}", p.ParentID);
 
         public int CreateFile(UserFile uf)
         {
-            int i;
+            int fileID;
             using (OleDbConnection cnn = GetOleDbConnection())
             {
                 cnn.Open();
@@ -1094,10 +1094,10 @@ VALUES(@DirectoryID,@Attribute,@SourceName,
 
                 cmd.ExecuteNonQuery();
                 cmd.CommandText = "Select  @@Identity";
-                i = (int)cmd.ExecuteScalar();
+                fileID = (int)cmd.ExecuteScalar();
 
             }
-            return i;
+            return fileID;
         }
 
         public void CreateFiles(List<UserFile> list)
