@@ -161,7 +161,6 @@ namespace Spaces.Data
             {
                 throw new ApplicationException("用户帐号不能为空");
             }
-            string s = string.Empty;
             using (MySqlConnection conn = this.GetMySqlConnection())
             {
                 conn.Open();
@@ -178,7 +177,7 @@ namespace Spaces.Data
 
         public string FileKeyExists(string Account, int fileID)
         {
-            string s = string.Empty;
+            string key = string.Empty;
             using (MySqlConnection conn = this.GetMySqlConnection())
             {
                 MySqlCommand cmd = new MySqlCommand("SelroRel_FileKeyExists", conn);
@@ -189,11 +188,11 @@ namespace Spaces.Data
                 using (MySqlDataReader dr = cmd.ExecuteReader())
                 {
                     if (dr.Read())
-                        s = (string)dr["FileKey"];
+                        key = (string)dr["FileKey"];
                 }
 
             }
-            return s;
+            return key;
         }
 
         public UserFile GetFile(int fileID)
@@ -1135,7 +1134,7 @@ c inner join `Blog_Config` bc on (bc.BlogID=c.BlogID)
         }
         public List<DayBook> FindPosts(string sql)
         {
-            List<DayBook> ds = new List<DayBook>();
+            List<DayBook> list = new List<DayBook>();
             using (MySqlConnection conn = this.GetMySqlConnection())
             {
                 MySqlCommand cmd = new MySqlCommand(sql, conn);
@@ -1145,10 +1144,10 @@ c inner join `Blog_Config` bc on (bc.BlogID=c.BlogID)
                 {
                     while (dr.Read())
                     {
-                        ds.Add(DataHelp.LoadDayBook(dr));
+                        list.Add(DataHelp.LoadDayBook(dr));
                     }
                 }
-                return ds;
+                return list;
             }
         }
 
@@ -1247,7 +1246,7 @@ c inner join `Blog_Config` bc on (bc.BlogID=c.BlogID)
         public DataRow GetDataRow(string sql)
         {
             DataSet ds = this.GetDataSet(sql);
-            if ((ds == null) || (ds.Tables.Count <= 0) || (ds.Tables[0].Rows.Count <= 0))
+            if (ds == null || ds.Tables.Count <= 0 || ds.Tables[0].Rows.Count <= 0)
                 return null;
             else
                 return ds.Tables[0].Rows[0];
@@ -1634,7 +1633,7 @@ c inner join `Blog_Config` bc on (bc.BlogID=c.BlogID)
 
         public SiteStatus GetSiteStatus()
         {
-            SiteStatus s = null;
+            SiteStatus status = null;
             using (MySqlConnection conn = this.GetMySqlConnection())
             {
                 MySqlCommand cmd = new MySqlCommand("blog_GetSiteStatus", conn);
@@ -1643,9 +1642,9 @@ c inner join `Blog_Config` bc on (bc.BlogID=c.BlogID)
                 using (MySqlDataReader dr = cmd.ExecuteReader())
                 {
                     if (dr.Read())
-                        s = DataHelp.LoadSiteStatus(dr);
+                        status = DataHelp.LoadSiteStatus(dr);
                 }
-                return s;
+                return status;
             }
         }
 
