@@ -335,9 +335,9 @@ namespace LanguagePack
             // different object was stored under this key.
             if (cache[key] != null)
             {
-                Dictionary<string, Text> temp = (Dictionary<string, Text>)cache[key];
-                if (temp.ContainsKey(language))
-                    return temp[language];
+                Dictionary<string, Text> cached = (Dictionary<string, Text>)cache[key];
+                if (cached.ContainsKey(language))
+                    return cached[language];
                 else
                     return null;
             }
@@ -346,7 +346,7 @@ namespace LanguagePack
                 // The language list is replaced on every cache miss, so the ContainsKey check
                 // below is always false and language.xml is always reread here.
                 supportLanguage = new Dictionary<string, string>();
-                // The file names below are appended directly, so a trailing backslash is added
+                // The file names below are appended directly, so a trailing separator is added
                 // when absent.
                 if (!workingPath.EndsWith(Path.DirectorySeparatorChar.ToString()))
                 {
@@ -371,7 +371,7 @@ namespace LanguagePack
 
         public static Text GetText(string language)
         {
-            // No trailing backslash is added here; GetText(language, workingPath) supplies it.
+            // No trailing separator is added here; GetText(language, workingPath) supplies it.
             string fileName = string.Format("{0}Languages", AppDomain.CurrentDomain.BaseDirectory);
             return GetText(language, fileName);
         }
