@@ -28,7 +28,7 @@ namespace ExamplePlug
             // would cut it short.
             writer.Write(@"怎么写插件？去论坛看看吧:) <a href=http://forum.example/bbs>点击进入</a><br />");
             //output stand item end
-            writer.Write(Globals.EngTag);
+            writer.Write(Globals.EndTag);
             
             //调用base.render 这个方法一定要有
             base.Render(writer);
@@ -39,8 +39,8 @@ namespace ExamplePlug
     public class Globals
     {
         /// <summary>
-        /// This header opens tables that EngTag closes, so every panel must write BeginTag and
-        /// EngTag as a pair.
+        /// This header opens tables that EndTag closes, so every panel must write BeginTag and
+        /// EndTag as a pair.
         /// </summary>
         public const string BeginTag = @"<table cellspacing=""0"" class=""pheader"" border=""0"" style=""width: 100%"" height=""22"">
 <tr>
@@ -51,7 +51,7 @@ namespace ExamplePlug
 </td><td class=""partBuffer"" align=""right"" nowrap></td></tr></table></td><td class=""mod_trc"" width=""6"" nowrap>&nbsp;</td></tr></table>
 </div><table Class=""partsmb"" border=""0"" cellpadding=""0"" cellspacing=""0"" width=""100%"" ><tr><td class=""pad8"">
 <table height=""6""><tr><td></td></tr></table>";
-        public const string EngTag = @"<table width=""100%"" border=""0"" cellpadding=""0"" cellspacing=""0"">
+        public const string EndTag = @"<table width=""100%"" border=""0"" cellpadding=""0"" cellspacing=""0"">
 <tr height=""10""><td></td></tr><tr height=""1px""><td></td></tr> </table></td></tr></table>";
     }
 }
